@@ -179,7 +179,6 @@ namespace LowLevel
             // Verifie s'il s'agit du premier appel
             if (CLASS_GPH.m_gphDspFirst == true)
             {
-                m_fntSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
                 CLASS_GPH.m_gphDspFirst= false;
 
                 updateDevice = true;
@@ -188,7 +187,6 @@ namespace LowLevel
             else if (m_fntAdditive != CLASS_GPH.m_gphDspLastAdditive)
             {
                 m_fntSpriteBatch.End();
-                m_fntSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
                 updateDevice = true;
             }
 
@@ -200,21 +198,16 @@ namespace LowLevel
                 {
                     CLASS_GPH.m_gphDspLastAdditive = true;
 
-                    // With SaveStateMode.None these render states are set after Begin. Destination
-                    // One adds the text's colour to the background.
-                    m_fntSpriteBatch.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-                    m_fntSpriteBatch.GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-                    m_fntSpriteBatch.GraphicsDevice.RenderState.DestinationBlend = Blend.One;
+                    // Destination One adds the text's colour to the background.
+                    m_fntSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
                 }
                 // Sinon un texte classique
                 else
                 {
                     CLASS_GPH.m_gphDspLastAdditive = false;
 
-                    m_fntSpriteBatch.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-                    m_fntSpriteBatch.GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
                     // Standard alpha blending for normal text.
-                    m_fntSpriteBatch.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+                    m_fntSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 }
             }
 

@@ -124,7 +124,7 @@ namespace LowLevel
                 {
                     // Keyboard, stick and D-pad all share one slot, so any of them holds the
                     // direction.
-                    if (m_gpadButtons[0] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[0] == GAMEPAD_STATE.UP)
                         m_gpadButtons[0] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[0] = GAMEPAD_STATE.DOWN;
@@ -149,7 +149,7 @@ namespace LowLevel
                 // BOUTON LEFT_STICK_RIGHT
                 if (_keyboardState.IsKeyDown(Keys.Right) || _padState.ThumbSticks.Left.X > 0.5f || _padState.IsButtonDown(Buttons.DPadRight)) // KEYBOARD
                 {
-                    if (m_gpadButtons[1] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[1] == GAMEPAD_STATE.UP)
                         m_gpadButtons[1] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[1] = GAMEPAD_STATE.DOWN;
@@ -172,7 +172,7 @@ namespace LowLevel
                 // BOUTON LEFT_STICK_UP
                 if (_keyboardState.IsKeyDown(Keys.Up) || _padState.ThumbSticks.Left.Y > 0.5f || _padState.IsButtonDown(Buttons.DPadUp)) // KEYBOARD
                 {
-                    if (m_gpadButtons[2] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[2] == GAMEPAD_STATE.UP)
                         m_gpadButtons[2] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[2] = GAMEPAD_STATE.DOWN;
@@ -195,7 +195,7 @@ namespace LowLevel
                 // BOUTON LEFT_STICK_DOWN
                 if (_keyboardState.IsKeyDown(Keys.Down) || _padState.ThumbSticks.Left.Y < -0.5f || _padState.IsButtonDown(Buttons.DPadDown)) // KEYBOARD
                 {
-                    if (m_gpadButtons[3] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[3] == GAMEPAD_STATE.UP)
                         m_gpadButtons[3] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[3] = GAMEPAD_STATE.DOWN;
@@ -220,7 +220,7 @@ namespace LowLevel
                 {
                     // The right-stick slots 4 to 7 track state and timer only; their analog values
                     // stay 0.
-                    if (m_gpadButtons[4] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[4] == GAMEPAD_STATE.UP)
                         m_gpadButtons[4] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[4] = GAMEPAD_STATE.DOWN;
@@ -237,7 +237,7 @@ namespace LowLevel
                 // BOUTON RIGHT_STICK_RIGHT
                 if (_keyboardState.IsKeyDown(Keys.NumPad6) || _keyboardState.IsKeyDown(Keys.F) || _padState.ThumbSticks.Right.X > 0.5f) // KEYBOARD
                 {
-                    if (m_gpadButtons[5] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[5] == GAMEPAD_STATE.UP)
                         m_gpadButtons[5] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[5] = GAMEPAD_STATE.DOWN;
@@ -254,7 +254,7 @@ namespace LowLevel
                 // BOUTON RIGHT_STICK_UP
                 if (_keyboardState.IsKeyDown(Keys.NumPad8) || _keyboardState.IsKeyDown(Keys.E) || _padState.ThumbSticks.Right.Y > 0.5f) // KEYBOARD
                 {
-                    if (m_gpadButtons[6] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[6] == GAMEPAD_STATE.UP)
                         m_gpadButtons[6] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[6] = GAMEPAD_STATE.DOWN;
@@ -271,7 +271,7 @@ namespace LowLevel
                 // BOUTON RIGHT_STICK_DOWN
                 if (_keyboardState.IsKeyDown(Keys.NumPad2) || _keyboardState.IsKeyDown(Keys.D) || _padState.ThumbSticks.Right.Y < -0.5f) // KEYBOARD
                 {
-                    if (m_gpadButtons[7] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[7] == GAMEPAD_STATE.UP)
                         m_gpadButtons[7] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[7] = GAMEPAD_STATE.DOWN;
@@ -288,7 +288,7 @@ namespace LowLevel
                 // BOUTON A_BUTTON
                 if (_keyboardState.IsKeyDown(Keys.A) || _padState.IsButtonDown(Buttons.A)) // KEYBOARD
                 {
-                    if (m_gpadButtons[8] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[8] == GAMEPAD_STATE.UP)
                         m_gpadButtons[8] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[8] = GAMEPAD_STATE.DOWN;
@@ -305,7 +305,7 @@ namespace LowLevel
                 // BOUTON B_BUTTON
                 if (_keyboardState.IsKeyDown(Keys.B) || _padState.IsButtonDown(Buttons.B)) // KEYBOARD
                 {
-                    if (m_gpadButtons[9] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[9] == GAMEPAD_STATE.UP)
                         m_gpadButtons[9] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[9] = GAMEPAD_STATE.DOWN;
@@ -322,7 +322,7 @@ namespace LowLevel
                 // BOUTON X_BUTTON
                 if (_keyboardState.IsKeyDown(Keys.X) || _padState.IsButtonDown(Buttons.X)) // KEYBOARD
                 {
-                    if (m_gpadButtons[10] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[10] == GAMEPAD_STATE.UP)
                         m_gpadButtons[10] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[10] = GAMEPAD_STATE.DOWN;
@@ -339,7 +339,7 @@ namespace LowLevel
                 // BOUTON Y_BUTTON
                 if (_keyboardState.IsKeyDown(Keys.Y) || _padState.IsButtonDown(Buttons.Y)) // KEYBOARD
                 {
-                    if (m_gpadButtons[11] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[11] == GAMEPAD_STATE.UP)
                         m_gpadButtons[11] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[11] = GAMEPAD_STATE.DOWN;
@@ -359,7 +359,7 @@ namespace LowLevel
                 {
                     // Slot 12 is an aggregate of both bumpers and both triggers. It overlaps slots
                     // 13 to 16, so one press can show in two slots.
-                    if (m_gpadButtons[12] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[12] == GAMEPAD_STATE.UP)
                         m_gpadButtons[12] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[12] = GAMEPAD_STATE.DOWN;
@@ -376,7 +376,7 @@ namespace LowLevel
                 // BOUTON LEFT_BUMPER
                 if (_keyboardState.IsKeyDown(Keys.PageUp) || _padState.IsButtonDown(Buttons.LeftShoulder)) // KEYBOARD
                 {
-                    if (m_gpadButtons[13] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[13] == GAMEPAD_STATE.UP)
                         m_gpadButtons[13] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[13] = GAMEPAD_STATE.DOWN;
@@ -394,7 +394,7 @@ namespace LowLevel
                 if (_keyboardState.IsKeyDown(Keys.PageDown) || _padState.IsButtonDown(Buttons.RightShoulder)) // KEYBOARD
                 {
                     // PageDown feeds both this slot and aggregate slot 12.
-                    if (m_gpadButtons[14] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[14] == GAMEPAD_STATE.UP)
                         m_gpadButtons[14] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[14] = GAMEPAD_STATE.DOWN;
@@ -411,7 +411,7 @@ namespace LowLevel
                 // BOUTON LEFT_TRIGGER
                 if (_keyboardState.IsKeyDown(Keys.Subtract) || _padState.IsButtonDown(Buttons.LeftTrigger)) // KEYBOARD
                 {
-                    if (m_gpadButtons[15] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[15] == GAMEPAD_STATE.UP)
                         m_gpadButtons[15] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[15] = GAMEPAD_STATE.DOWN;
@@ -428,7 +428,7 @@ namespace LowLevel
                 // BOUTON RIGHT_TRIGGER
                 if (_keyboardState.IsKeyDown(Keys.Add) || _padState.IsButtonDown(Buttons.RightTrigger)) // KEYBOARD
                 {
-                    if (m_gpadButtons[16] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[16] == GAMEPAD_STATE.UP)
                         m_gpadButtons[16] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[16] = GAMEPAD_STATE.DOWN;
@@ -447,7 +447,7 @@ namespace LowLevel
                 {
                     // Space and Start share this slot. Space also claims player index 0 during
                     // selection.
-                    if (m_gpadButtons[17] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[17] == GAMEPAD_STATE.UP)
                         m_gpadButtons[17] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[17] = GAMEPAD_STATE.DOWN;
@@ -463,7 +463,7 @@ namespace LowLevel
                 // BOUTON BACK
                 if (_keyboardState.IsKeyDown(Keys.Escape) || _padState.IsButtonDown(Buttons.Back)) // KEYBOARD
                 {
-                    if (m_gpadButtons[18] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[18] == GAMEPAD_STATE.UP)
                         m_gpadButtons[18] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[18] = GAMEPAD_STATE.DOWN;
@@ -479,7 +479,7 @@ namespace LowLevel
                 // BOUTON BIG_X
                 if (_padState.IsButtonDown(Buttons.BigButton))
                 {
-                    if (m_gpadButtons[19] == GAMEPAD_STATE.RELEASED)
+                    if (m_gpadButtons[19] == GAMEPAD_STATE.UP)
                         m_gpadButtons[19] = GAMEPAD_STATE.PRESSED;
                     else
                         m_gpadButtons[19] = GAMEPAD_STATE.DOWN;

@@ -19,6 +19,7 @@ namespace LowLevel
         public static bool m_gphDspLastClamp = true;
 
         public float m_gphOldX, m_gphOldY;
+        public bool m_sprCameraOn;
 
         public abstract float m_gphX { get; set; }
         public abstract float m_gphY { get; set; }

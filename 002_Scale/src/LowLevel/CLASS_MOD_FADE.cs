@@ -103,15 +103,14 @@ namespace LowLevel
         {
             base.Initialize();
 
-            m_basicEffect = new BasicEffect(this.GraphicsDevice, null);
+            m_basicEffect = new BasicEffect(this.GraphicsDevice);
             m_basicEffect.VertexColorEnabled = true;
             // Top-left origin with y growing downward, matching screen pixel coordinates.
             m_basicEffect.Projection = Matrix.CreateOrthographicOffCenter
                 (0, this.GraphicsDevice.Viewport.Width,
                 this.GraphicsDevice.Viewport.Height, 0, 0, 1);
 
-            m_vertexDeclaration = new VertexDeclaration
-                (this.GraphicsDevice, VertexPositionColor.VertexElements);
+            m_vertexDeclaration = VertexPositionColor.VertexDeclaration;
 
             // The quad covers a 1280x720 area regardless of the actual viewport size.
             m_vertices[0].Position = new Vector3(0, 720, 0);

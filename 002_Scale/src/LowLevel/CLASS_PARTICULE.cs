@@ -1,4 +1,3 @@
-using Scale_Shared_ContentGame;
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -18,6 +17,16 @@ namespace LowLevel
     /// </summary>
     static class CLASS_PARTICULE
     {
+        /// <summary>
+        /// Generator slots the enigma screen starts, named in PARTICULES.
+        /// </summary>
+        public enum PART_TYPE
+        {
+            PART_ENIGMA = Scale.PARTICULES.EFFECT_BG_MODE_ENIGMA,
+            PART_SCISSORS_L = Scale.PARTICULES.EFFECT_TREE_CUT_LEFT,
+            PART_SCISSORS_R = Scale.PARTICULES.EFFECT_TREE_CUT_RIGHT
+        }
+
         //------------------------------------------------//
         // 			      TABLEAU DE GENERATEUR	          //
         //------------------------------------------------//

@@ -88,7 +88,6 @@ namespace LowLevel
 		public float m_sprVectX,m_sprVectY,m_sprSpeed;
 		
 		public static Matrix m_sprCamera;
-		public bool m_sprCameraOn;
 
 
 		public bool m_sprEftAlphaOn;
@@ -121,6 +120,10 @@ namespace LowLevel
 		private float m_sprEftBounceAmpScale, m_sprEftBounceDecScale;
 		public static bool m_sprAnmAutoplayStopAll = false;
 		public static bool m_sprEftStopAll = false;
+		// Point magnification with each texture addressing the sprites use.
+		private static readonly SamplerState SAMPLER_WRAP = new SamplerState { Filter = TextureFilter.MinLinearMagPointMipLinear, AddressU = TextureAddressMode.Wrap, AddressV = TextureAddressMode.Wrap };
+		private static readonly SamplerState SAMPLER_MIRROR = new SamplerState { Filter = TextureFilter.MinLinearMagPointMipLinear, AddressU = TextureAddressMode.Mirror, AddressV = TextureAddressMode.Mirror };
+		private static readonly SamplerState SAMPLER_CLAMP = new SamplerState { Filter = TextureFilter.MinLinearMagPointMipLinear, AddressU = TextureAddressMode.Clamp, AddressV = TextureAddressMode.Clamp };
 
 		//ini sprite
 		public CLASS_SPR(string _fichier, ContentManager _content, SpriteBatch _spriteBatch)
@@ -218,8 +221,7 @@ namespace LowLevel
 
 			
 			//ini en "mirror" par defaut
-			m_texture.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Mirror;
-			m_texture.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Mirror;
+			m_texture.GraphicsDevice.SamplerStates[0] = SAMPLER_MIRROR;
 		}
 		public CLASS_SPR(CLASS_SPR _sprite)
 		{
@@ -729,7 +731,6 @@ namespace LowLevel
 			// runs of sprites with the same state share one batch.
 			if (m_gphDspFirst)
 			{
-				m_spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 				m_gphDspFirst = false;
 				modPassNew = true;
 			}
@@ -741,37 +742,28 @@ namespace LowLevel
 					(m_sprTexMirror != m_gphDspLastMirror))
 				{
 					m_spriteBatch.End();
-					// Begin with AlphaBlend resets the render states. The custom blend and sampler
-					// state is therefore set after Begin. In XNA 3.1 immediate device changes
-					// after Begin take effect when the batch flushes.
-					m_spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 					modPassNew = true;
 				}
 			}
 
-			// Point filtering is set on every draw, outside the new-pass check.
-			m_texture.GraphicsDevice.SamplerStates[0].MagFilter = TextureFilter.Point;
+			// The blend and sampler states are whole objects handed to Begin, so they are chosen
+			// first; every sampler below magnifies with point filtering.
 			if (modPassNew)
 			{
+				BlendState blend;
+				SamplerState sampler;
 				if (m_sprAdditive)
 				{
 					m_gphDspLastAdditive = true;
 
-					m_texture.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-
-					m_texture.GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
 					// The additive blend adds the source weighted by alpha onto the destination.
-					m_texture.GraphicsDevice.RenderState.DestinationBlend = Blend.One;
+					blend = BlendState.Additive;
 				}
 				else
 				{
 					m_gphDspLastAdditive = false;
 
-					m_texture.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-
-					m_texture.GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-					m_texture.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-
+					blend = BlendState.NonPremultiplied;
 				}
 				// Scroll forces wrap addressing, because its source rectangle moves beyond the
 				// texture edges.
@@ -779,23 +771,21 @@ namespace LowLevel
 				{
 					m_gphDspLastWrap = true;
 					m_gphDspLastMirror = false;
-					m_texture.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-					m_texture.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+					sampler = SAMPLER_WRAP;
 				}
 				else if (m_sprTexMirror)
 				{
 					m_gphDspLastWrap = false;
 					m_gphDspLastMirror = true;
-					m_texture.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Mirror;
-					m_texture.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Mirror;
+					sampler = SAMPLER_MIRROR;
 				}
 				else
 				{
 					m_gphDspLastWrap = false;
 					m_gphDspLastMirror = false;
-					m_texture.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Clamp;
-					m_texture.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Clamp;
+					sampler = SAMPLER_CLAMP;
 				}
+				m_spriteBatch.Begin(SpriteSortMode.Deferred, blend, sampler);
 
 			}
 

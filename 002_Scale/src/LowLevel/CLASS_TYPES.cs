@@ -72,6 +72,9 @@ namespace LowLevel
 
     enum FLG_GPH
     {
+        DISPLAY = 0x1,
+        ROTATE = 0x2,
+        RGBA = 0x4,
         FLIPH = 0x100,
         FLIPV = 0x200,
         AUTOPLAY = 0x00040000,
@@ -132,4 +135,16 @@ namespace LowLevel
     }
 
     ;
+
+    /// <summary>
+    /// Bit of a generator's global flag: its timers run at m_genGlobSpeed instead of one per frame.
+    /// </summary>
+    enum GLOBAL_FLAG
+    { CLOCK = 32 }
+
+    /// <summary>
+    /// Zoom direction written into GAME_Camera.m_zoomMode.
+    /// </summary>
+    enum SENS
+    { MOINS = -1, PLUS = 1 }
 }

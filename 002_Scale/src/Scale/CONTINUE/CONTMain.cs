@@ -217,24 +217,24 @@ namespace Scale.CONTINUE
 
         public void ProcessSelection()
         {
-            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)button.D] & GAMEPAD_STATE.PRESSED) != 0)
+            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.LDOWN] & GAMEPAD_STATE.PRESSED) != 0)
             {
                 MoveMenu(1);
             }
-            else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)button.U] & GAMEPAD_STATE.PRESSED) != 0)
+            else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.LUP] & GAMEPAD_STATE.PRESSED) != 0)
             {
                 MoveMenu(-1);
             }
 
             // A or START validates; B is checked only when neither was pressed, so validation wins
             // if both arrive in the same frame.
-            if (((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)button.A] & GAMEPAD_STATE.PRESSED) != 0) ||
-                ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)button.START] & GAMEPAD_STATE.PRESSED) != 0))
+            if (((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.A] & GAMEPAD_STATE.PRESSED) != 0) ||
+                ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.START] & GAMEPAD_STATE.PRESSED) != 0))
             {
                 m_menuRetour = GAME_RETOUR.VALIDER;
                 CLASS_SOUND.Ark_SndPlaySound("SFX_IT_Validate");
             }
-            else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)button.B] & GAMEPAD_STATE.PRESSED) != 0)
+            else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.B] & GAMEPAD_STATE.PRESSED) != 0)
             {
                 m_menuRetour = GAME_RETOUR.RETOUR;
                 CLASS_SOUND.Ark_SndPlaySound("SFX_IT_Back");

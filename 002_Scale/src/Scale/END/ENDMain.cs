@@ -93,7 +93,7 @@ namespace Scale.END
             // Clamped at zero so the counter cannot keep falling and the m_timer == 0 checks stay
             // true.
             if (m_timer < 0) { m_timer = 0; }
-            if ((m_timer == 0) && ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)button.A] & GAMEPAD_STATE.PRESSED) != 0))
+            if ((m_timer == 0) && ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.A] & GAMEPAD_STATE.PRESSED) != 0))
             {
                 CLASS_MOD_FADE.Mod_FadeStartFadeOut(30);
 

@@ -300,7 +300,7 @@ namespace Scale.GAME
 			// Input is ignored once a death or exit sequence has started.
 			if (m_timer == -1) {
 				// Quitter
-				if (m_level.m_pause && (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)INPUT_GPAD.GAMEPAD_KEY_B] & GAMEPAD_STATE.PRESSED) != 0) {
+				if (m_level.m_pause && (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.B] & GAMEPAD_STATE.PRESSED) != 0) {
 					CLASS_MOD_FADE.Mod_FadeStartFadeOutBlack(30);
 
 					CLASS_SND_CATEGORY.GetCategory("Music").Ark_SndCtgSetEffectFadeOut(30);
@@ -322,7 +322,7 @@ namespace Scale.GAME
 				}
 
 				// Pause
-				if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)INPUT_GPAD.GAMEPAD_KEY_START] & GAMEPAD_STATE.PRESSED) != 0 &&
+				if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.START] & GAMEPAD_STATE.PRESSED) != 0 &&
 					!CLASS_MOD_FADE.m_fadeIsFading && !m_sprPause.m_sprEftFadeOn) {
 						// The pause sprite's fade blocks a new toggle, so Start cannot flip the
 						// pause mid-fade.

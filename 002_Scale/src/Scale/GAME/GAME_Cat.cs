@@ -6,8 +6,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Scale.LowLevel;
-using Scale.MENU;
+using LowLevel;
 
 namespace Scale.GAME
 {
@@ -431,7 +430,7 @@ namespace Scale.GAME
             }
 			// The gauge can only fire once it is full. It is emptied at once, so the effect
 			// triggers one time per fill.
-			if (m_catMaouJauge == CAT_MAOU_NB_ENEMIES && (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(short)BC.MAOU] & GAMEPAD_STATE.PRESSED) != GAMEPAD_STATE.RESET)
+			if (m_catMaouJauge == CAT_MAOU_NB_ENEMIES && (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(short)GAMEPAD_BUTTON.TRIGGER] & GAMEPAD_STATE.PRESSED) != GAMEPAD_STATE.UP)
 			{
 				isMaou = true;
 				m_catMaouJauge = 0;
@@ -447,35 +446,35 @@ namespace Scale.GAME
             
 			#region Controller processing
 			// Controls the movement. 
-            if (CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)BC.MOVE_LEFT] > 0)
-                movement -= CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)BC.MOVE_LEFT];
-            else if (CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)BC.MOVE_RIGHT] > 0)
-                movement += CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)BC.MOVE_RIGHT];
+            if (CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)GAMEPAD_BUTTON.LLEFT] > 0)
+                movement -= CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)GAMEPAD_BUTTON.LLEFT];
+            else if (CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)GAMEPAD_BUTTON.LRIGHT] > 0)
+                movement += CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)GAMEPAD_BUTTON.LRIGHT];
             if (colLadder)
             {
-                if (CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)BC.MOVE_UP] > 0)
-                    climb -= CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)BC.MOVE_UP];
-                else if (CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)BC.MOVE_DOWN] > 0)
-                    climb += CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)BC.MOVE_DOWN];
+                if (CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)GAMEPAD_BUTTON.LUP] > 0)
+                    climb -= CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)GAMEPAD_BUTTON.LUP];
+                else if (CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)GAMEPAD_BUTTON.LDOWN] > 0)
+                    climb += CLASS_GAMEPAD.m_gpad.m_gpadButtonsAnalogValue[(short)GAMEPAD_BUTTON.LDOWN];
                 else
                     climb = 0;
             }
             else
                 climb = 0;
-			if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(short)BC.DASH] & GAMEPAD_STATE.DOWN) != GAMEPAD_STATE.RESET ||
-			    (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(short)BC.DASH_ALT] & GAMEPAD_STATE.DOWN) != GAMEPAD_STATE.RESET)
+			if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(short)GAMEPAD_BUTTON.X] & GAMEPAD_STATE.DOWN) != GAMEPAD_STATE.UP ||
+			    (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(short)GAMEPAD_BUTTON.Y] & GAMEPAD_STATE.DOWN) != GAMEPAD_STATE.UP)
 			{
 				isRunning = true;
 				// Running scales movement to 2.3. GACA_ProcessAnim treats |movement| > 1 as
 				// running.
 				movement *= 2.3f;
 			}
-			if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(short)BC.CROUCH] & GAMEPAD_STATE.DOWN) != GAMEPAD_STATE.RESET)
+			if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(short)GAMEPAD_BUTTON.LDOWN] & GAMEPAD_STATE.DOWN) != GAMEPAD_STATE.UP)
 			{
 				isDown = true;
 				movement = 0;
 			}
-			if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(short)BC.JUMP] & GAMEPAD_STATE.DOWN) != GAMEPAD_STATE.RESET)
+			if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(short)GAMEPAD_BUTTON.A] & GAMEPAD_STATE.DOWN) != GAMEPAD_STATE.UP)
 			{
 				isJumping = true;
 			}
@@ -650,7 +649,7 @@ namespace Scale.GAME
 				// Increment anim depending state
 				if (forceDown)
 				{
-                    if (isHitCrouch) m_catState.GACT_SetState(GACT_STATE.CROUCH_HIT);
+                    if (isHitCrouch) m_catState.GACT_SetState(GACT_STATE.HIT_CROUCH);
                     else m_catState.GACT_SetState(GACT_STATE.CROUCH);
 				}
                 else if (isMaou)
@@ -1303,7 +1302,7 @@ namespace Scale.GAME
                 // continue. Releasing crouch under a ceiling spike hurts when not invincible.
                 if (isOnIce || isOnCloud)
                 {
-                    if (m_catState.m_state == GACT_STATE.CROUCH || m_catState.m_state == GACT_STATE.CROUCH_HIT)
+                    if (m_catState.m_state == GACT_STATE.CROUCH || m_catState.m_state == GACT_STATE.HIT_CROUCH)
                     {
                         for (int x = leftTile + 1; x <= rightTile - 1; ++x) // pour chaque tile de la cave
                         {
@@ -1313,7 +1312,7 @@ namespace Scale.GAME
                                 if (Math.Abs(depth.X) > 10)
                                 {
                                     forceDown = true;
-                                    if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(short)BC.CROUCH] & GAMEPAD_STATE.DOWN) == GAMEPAD_STATE.RESET)
+                                    if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(short)GAMEPAD_BUTTON.LDOWN] & GAMEPAD_STATE.DOWN) == GAMEPAD_STATE.UP)
                                     {// EXCELLENTE CONDITION !
                                         if (Position.X > Level.GetBounds(x, topTile).Left && Position.X < Level.GetBounds(x, topTile).Right && Level.GetTile(x, topTile).m_type == GATI_TYPE.PIC_HAUT && invicibleTimer == 0)
                                         {
@@ -1358,14 +1357,14 @@ public void Draw(GameTime gameTime, SpriteBatch spriteBatch, Matrix _camera)
 
     // Mangement of the Flip
     if (((movement > 0) ||
-        ((movement == 0) && !m_wasFlip)) && level.m_state == GAME_LEVEL_STATE.NORMAL)
+        ((movement == 0) && !m_wasFlip)) && level.m_state == GAME_LEVEL_STATE.PLATFORM)
     {
         m_wasFlip = false;
 
         m_catState.m_sprite.Ark_SprResetFlg(FLG_GPH.FLIPH);
     }
     else if (((movement < 0) ||
-        ((movement == 0) && m_wasFlip)) && level.m_state == GAME_LEVEL_STATE.NORMAL)
+        ((movement == 0) && m_wasFlip)) && level.m_state == GAME_LEVEL_STATE.PLATFORM)
     {
         m_wasFlip = true;
 

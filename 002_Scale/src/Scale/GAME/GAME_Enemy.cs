@@ -128,7 +128,7 @@ namespace Scale.GAME
         {
             // Four sprite slots per type, one for each state. Slots for missing animations stay
             // null.
-            m_sprEnemies = new CLASS_SPR[(int)GAEN_TYPE.NUMBERS, 4];
+            m_sprEnemies = new CLASS_SPR[(int)GAEN_TYPE.NB, 4];
 
             LoadEnemy(GAEN_TYPE.APPLE, _content, _spriteBatch);
             LoadEnemy(GAEN_TYPE.APPLE0, _content, _spriteBatch);
@@ -321,7 +321,7 @@ namespace Scale.GAME
             #endregion
 
             // save last position
-                for (int i = 0; i < (int)GAEN_STATE.NUMBERS; i++)
+                for (int i = 0; i < (int)GAEN_STATE.NB; i++)
                 {
                     if (m_sprEnemies[(int)_type, i] != null)
                     {
@@ -522,7 +522,7 @@ namespace Scale.GAME
             #endregion
 
             // save last position
-                for (int i = 0; i < (int)GAEN_STATE.NUMBERS; i++)
+                for (int i = 0; i < (int)GAEN_STATE.NB; i++)
                 {
                     if (m_sprEnemy[i] != null)
                     {
@@ -877,7 +877,7 @@ namespace Scale.GAME
             // Re-setting the current state is ignored, so the animation is not rewound to frame 0
             // every frame.
             if (    (int)_newState >= 0 &&
-                    (int)_newState < (int)GAEN_STATE.NUMBERS &&
+                    (int)_newState < (int)GAEN_STATE.NB &&
                     m_state != _newState)
             {
                 m_state = _newState;
@@ -1026,7 +1026,7 @@ namespace Scale.GAME
 
                 // Colinear to CASE == IMPASSABLE || little hole
                 if (this.Level.GetCollision(myColPosX + (int)direction, myColPosY - 1) == GATI_COLLISION.Impassable ||
-                    this.Level.GetCollision(myColPosX + (int)direction, myColPosY) == GATI_COLLISION.None)
+                    this.Level.GetCollision(myColPosX + (int)direction, myColPosY) == GATI_COLLISION.Passable)
                 {
                     waitTime = 0;
                     if(m_movingLimitTileNb > 0)
@@ -1157,7 +1157,7 @@ namespace Scale.GAME
 
             // flip
             if (    (int)direction > 0 &&
-                    Level.m_state == GAME_Level_State.Play)
+                    Level.m_state == GAME_LEVEL_STATE.PLATFORM)
             {
                 m_sprEnemy[(int)m_state].m_gphFlg |= FLG_GPH.FLIPH;
             }

@@ -1,9 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
-using Scale.GRAPHICS;
 using LowLevel;
 using Scale.GAME;
-using Scale.BASE;
 
 namespace Scale.GAME
 {
@@ -47,7 +45,7 @@ namespace Scale.GAME
         /// </summary>
         public override void GAEN_SetState(GAEN_STATE _newState)
         {
-            if (_newState >= GAEN_STATE.FIRST && _newState < GAEN_STATE.NB && m_state != _newState)
+            if (_newState >= GAEN_STATE.MOVE && _newState < GAEN_STATE.NB && m_state != _newState)
             {
                 if (m_state == GAEN_STATE.ATTACK)
                 {

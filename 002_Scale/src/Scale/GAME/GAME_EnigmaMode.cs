@@ -1,7 +1,7 @@
-using CLASS_SPR = Scale.LowLevel.CLASS_SPR;
-using CLASS_FNT = Scale.LowLevel.CLASS_FNT;
+using CLASS_SPR = LowLevel.CLASS_SPR;
+using CLASS_FNT = LowLevel.CLASS_FNT;
 using System;
-using Scale.LowLevel;
+using LowLevel;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -1,32 +1,5 @@
 namespace Scale.GAME
 {
-    enum GACT_STATE
-    {
-        IDLE = 0,
-        WALK,
-        RUN,
-        SPIN_WALK,
-        SPIN_RUN,
-        CROUCH,
-        CROUCH_HIT,
-        JUMP,
-        FALL,
-        LADDER_IDLE,
-        LADDER_CLIMB,
-        MAOU,
-        HIT,
-        DROWNED,
-        DROWNED_RETURN,
-        DEAD,
-        WIN,
-        TOXIC,
-        SCAN,
-        /// <summary>
-        /// NB counts the states and must stay last.
-        /// </summary>
-        NB
-    }
-
     enum GAME_ZOOM_STATE
     {
         SCHEMA = 0,
@@ -89,5 +62,24 @@ namespace Scale.GAME
         Passable = 0,
         Impassable,
         Platform
+    }
+
+    /// <summary>
+    /// Cat sprite shown on the zoom map when the cat itself is the scan target.
+    /// </summary>
+    enum STATES_TEX_BACK
+    {
+        EN_ZOOM = GACT_STATE.SCAN
+    }
+
+    /// <summary>
+    /// Generator slots of the enemies' death effects, named in PARTICULES.
+    /// </summary>
+    enum GAPA_TYPE
+    {
+        SPARKLE = PARTICULES.POUF_ENNEMI_OISEAUX,
+        SPARKLE_A = PARTICULES.POUF_ENNEMI,
+        SPARKLE3 = PARTICULES.POUF_ENNEMI_ROCKHEAD,
+        BONUS_A = PARTICULES.POUF_ENNEMI_SIMPLE
     }
 }

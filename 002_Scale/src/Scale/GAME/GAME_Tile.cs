@@ -14,7 +14,7 @@ namespace Scale.GAME
         /// Built from the two constants below; since they are compile-time constants, declaring
         /// them after this field does not leave it zero.
         /// </summary>
-        public static readonly Vector2 GATI_SIZE = new Vector2(GATI_WIDTH, GATI_HEIGHT);
+        public static readonly Point GATI_SIZE = new Point(GATI_WIDTH, GATI_HEIGHT);
         public const int GATI_WIDTH = 88;
         public const int GATI_HEIGHT = 88;
 
@@ -57,7 +57,7 @@ namespace Scale.GAME
             m_type = _type;
 
             // GATI_Initialisation must run before any tile is built, or m_tiles is still null.
-            // Types with no loaded graphic (index 0, WATER_SURFACE, SPIKE_RIGHT) get a null
+            // Types with no loaded graphic (index 0, WOOD_EMPTY, LEAVES_EMPTY, the light triggers) get a null
             // m_sprite.
             if ((m_tiles[(int)m_type]) != null)
             {
@@ -132,17 +132,17 @@ namespace Scale.GAME
             m_boundingBox = new Rectangle[42];
 
             m_tiles[0] = null;
-            m_tiles[(int)GATI_TYPE.DIRT] = new LowLevel.CLASS_SPR(path + "Bk1", _content, _spriteBatch);
-            m_tiles[(int)GATI_TYPE.GRASS] = new LowLevel.CLASS_SPR(path + "Bk2", _content, _spriteBatch);
-            m_tiles[(int)GATI_TYPE.GRASS_SIDE_L] = new LowLevel.CLASS_SPR(path + "Bk3", _content, _spriteBatch);
-            m_tiles[(int)GATI_TYPE.GRASS_SIDE_R] = new LowLevel.CLASS_SPR(path + "Bk4", _content, _spriteBatch);
-            m_tiles[(int)GATI_TYPE.HILL_SIDE_L] = new LowLevel.CLASS_SPR(path + "Bk5", _content, _spriteBatch);
-            m_tiles[(int)GATI_TYPE.HILL_SIDE_R] = new LowLevel.CLASS_SPR(path + "Bk6", _content, _spriteBatch);
-            m_tiles[(int)GATI_TYPE.SPIKE_LEFT] = new LowLevel.CLASS_SPR(path + "Bk7", _content, _spriteBatch);
-            m_tiles[(int)GATI_TYPE.BREAKABLE] = new LowLevel.CLASS_SPR(path + "Bk8", _content, _spriteBatch);
+            m_tiles[(int)GATI_TYPE.SOLID_01] = new LowLevel.CLASS_SPR(path + "Bk1", _content, _spriteBatch);
+            m_tiles[(int)GATI_TYPE.SOLID_02] = new LowLevel.CLASS_SPR(path + "Bk2", _content, _spriteBatch);
+            m_tiles[(int)GATI_TYPE.SOLID_03] = new LowLevel.CLASS_SPR(path + "Bk3", _content, _spriteBatch);
+            m_tiles[(int)GATI_TYPE.SOLID_04] = new LowLevel.CLASS_SPR(path + "Bk4", _content, _spriteBatch);
+            m_tiles[(int)GATI_TYPE.SOLID_05] = new LowLevel.CLASS_SPR(path + "Bk5", _content, _spriteBatch);
+            m_tiles[(int)GATI_TYPE.SOLID_06] = new LowLevel.CLASS_SPR(path + "Bk6", _content, _spriteBatch);
+            m_tiles[(int)GATI_TYPE.SOLID_07] = new LowLevel.CLASS_SPR(path + "Bk7", _content, _spriteBatch);
+            m_tiles[(int)GATI_TYPE.SOLID_08] = new LowLevel.CLASS_SPR(path + "Bk8", _content, _spriteBatch);
             m_tiles[(int)GATI_TYPE.ENIGMA] = new LowLevel.CLASS_SPR(path + "Bk_enigma", _content, _spriteBatch);
             m_tiles[(int)GATI_TYPE.LIGHT] = new LowLevel.CLASS_SPR(path + "Bk_light", _content, _spriteBatch);
-            m_tiles[(int)GATI_TYPE.DESTRUK] = new LowLevel.CLASS_SPR(path + "Bk_destruk", _content, _spriteBatch);
+            m_tiles[(int)GATI_TYPE.BREAKABLE] = new LowLevel.CLASS_SPR(path + "Bk_destruk", _content, _spriteBatch);
             m_tiles[(int)GATI_TYPE.ICE] = new LowLevel.CLASS_SPR(path + "Bk_ice", _content, _spriteBatch);
             m_tiles[(int)GATI_TYPE.ICE].m_sprAnmSpeed = 4;
             m_tiles[(int)GATI_TYPE.WATER] = new LowLevel.CLASS_SPR(path + "Bk_water", _content, _spriteBatch);
@@ -163,14 +163,14 @@ namespace Scale.GAME
             m_tiles[(int)GATI_TYPE.END] = new LowLevel.CLASS_SPR(path + "Bk_end", _content, _spriteBatch);
             m_tiles[(int)GATI_TYPE.EXIT_DECO] = new LowLevel.CLASS_SPR(path + "Bk_exit_deco", _content, _spriteBatch);
             m_tiles[(int)GATI_TYPE.END_DECO] = new LowLevel.CLASS_SPR(path + "Bk_end_deco", _content, _spriteBatch);
-            m_tiles[(int)GATI_TYPE.TREE_WOOD] = new LowLevel.CLASS_SPR(path + "Bk_tree_wood", _content, _spriteBatch);
-            // Built as a copy of the TREE_WOOD sprite, so it must come after TREE_WOOD is loaded.
-            m_tiles[(int)GATI_TYPE.TREE_WOOD_BREAK] = new LowLevel.CLASS_SPR(m_tiles[(int)GATI_TYPE.TREE_WOOD]);
-            m_tiles[(int)GATI_TYPE.TREE_WOOD_DOWN] = new LowLevel.CLASS_SPR(path + "Bk_tree_wood_down", _content, _spriteBatch);
-            m_tiles[(int)GATI_TYPE.WATER_SURFACE] = null;
+            m_tiles[(int)GATI_TYPE.WOOD] = new LowLevel.CLASS_SPR(path + "Bk_tree_wood", _content, _spriteBatch);
+            // Built as a copy of the WOOD sprite, so it must come after WOOD is loaded.
+            m_tiles[(int)GATI_TYPE.WOOD_FULL] = new LowLevel.CLASS_SPR(m_tiles[(int)GATI_TYPE.WOOD]);
+            m_tiles[(int)GATI_TYPE.WOOD_FULL_DOWN] = new LowLevel.CLASS_SPR(path + "Bk_tree_wood_down", _content, _spriteBatch);
+            m_tiles[(int)GATI_TYPE.WOOD_EMPTY] = null;
             m_tiles[(int)GATI_TYPE.LEAVES_FULL] = new LowLevel.CLASS_SPR(path + "Bk_tree_leaves", _content, _spriteBatch);
             m_tiles[(int)GATI_TYPE.LEAVES_FULL_DECO] = new LowLevel.CLASS_SPR(path + "Bk_tree_leaves_deco", _content, _spriteBatch);
-            m_tiles[(int)GATI_TYPE.SPIKE_RIGHT] = null;
+            m_tiles[(int)GATI_TYPE.LEAVES_EMPTY] = null;
             m_tiles[(int)GATI_TYPE.CUT_OFF] = new LowLevel.CLASS_SPR(path + "Bk_tree_cut_off", _content, _spriteBatch);
             m_tiles[(int)GATI_TYPE.CUT_ON] = new LowLevel.CLASS_SPR(path + "Bk_tree_cut_on", _content, _spriteBatch);
             m_tiles[(int)GATI_TYPE.CHECKPOINT] = new LowLevel.CLASS_SPR(path + "Bk_checkpoint", _content, _spriteBatch);

@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Scale.LowLevel;
+using LowLevel;
 
 namespace Scale.GAME
 {
@@ -190,7 +190,7 @@ namespace Scale.GAME
                     // null, and Display skips nulls.
                     switch (m_map.m_zmGrilleType[i, j])
                     {
-                        case MAP_CASE_TYPE.NULLE:
+                        case MAP_CASE_TYPE.FULL:
                             {
                                 m_sprMapBase[i, j] = new CLASS_SPR(m_sprites[1]);
                                 // Square pitch is the frame size times 8/7, which leaves a gap
@@ -200,7 +200,7 @@ namespace Scale.GAME
                                 m_sprMapBase[i, j].m_sprY = i * (m_sprMapBase[i, j].m_sprFrmHeight * (8 / 7f)) + m_sprMapBase[i, j].m_sprOriginY;
                                 break;
                             }
-                        case MAP_CASE_TYPE.RANDOM:
+                        case MAP_CASE_TYPE.EMPTY:
                             {
                                 m_sprMapBase[i, j] = new CLASS_SPR(m_sprites[0]);
                                 m_sprMapBase[i, j].m_sprX = j * (m_sprMapBase[i, j].m_sprFrmWidth * (8 / 7f)) + m_sprMapBase[i, j].m_sprOriginX;
@@ -275,7 +275,7 @@ namespace Scale.GAME
                                 break;
                             }
                         // ARROWS LEFT RIGHT
-                        case MAP_CASE_CONTENT.ARROWS_LEFTRIGHT:
+                        case MAP_CASE_CONTENT.LEFT:
                             {
                                 m_sprMapContent[i, j, 0] = new CLASS_SPR(m_sprites[6]);
                                 m_sprMapContent[i, j, 0].m_sprX = j * (m_sprites[1].m_sprFrmWidth * (8 / 7f)) + m_sprites[1].m_sprOriginX;
@@ -286,7 +286,7 @@ namespace Scale.GAME
                                 break;
                             }
                         // ARROWS RIGHT LEFT
-                        case MAP_CASE_CONTENT.ARROWS_RIGHTLEFT:
+                        case MAP_CASE_CONTENT.RIGHT:
                             {
                                 m_sprMapContent[i, j, 0] = new CLASS_SPR(m_sprites[8]);
                                 m_sprMapContent[i, j, 0].m_sprX = j * (m_sprites[1].m_sprFrmWidth * (8 / 7f)) + m_sprites[1].m_sprOriginX;
@@ -297,7 +297,7 @@ namespace Scale.GAME
                                 break;
                             }
                         // ARROWS UP DOWN
-                        case MAP_CASE_CONTENT.ARROWS_UPDOWN:
+                        case MAP_CASE_CONTENT.UP:
                             {
                                 m_sprMapContent[i, j, 0] = new CLASS_SPR(m_sprites[10]);
                                 m_sprMapContent[i, j, 0].m_sprX = j * (m_sprites[1].m_sprFrmWidth * (8 / 7f)) + m_sprites[1].m_sprOriginX;
@@ -308,7 +308,7 @@ namespace Scale.GAME
                                 break;
                             }
                         // ARROWS DOWN UP
-                        case MAP_CASE_CONTENT.ARROWS_DOWNUP:
+                        case MAP_CASE_CONTENT.DOWN:
                             {
                                 m_sprMapContent[i, j, 0] = new CLASS_SPR(m_sprites[12]);
                                 m_sprMapContent[i, j, 0].m_sprX = j * (m_sprites[1].m_sprFrmWidth * (8 / 7f)) + m_sprites[1].m_sprOriginX;
@@ -1172,7 +1172,7 @@ namespace Scale.GAME
                         switch (m_map.m_zmGrilleContent[m_posCase.Y, m_posCase.X])
                         {
                             // ARROWS LEFT
-                            case MAP_CASE_CONTENT.ARROWS_LEFTRIGHT:
+                            case MAP_CASE_CONTENT.LEFT:
                                 {
                                     if (m_posCase.X > 0)
                                     {
@@ -1182,7 +1182,7 @@ namespace Scale.GAME
                                     break;
                                 }
                             // ARROWS RIGHT
-                            case MAP_CASE_CONTENT.ARROWS_RIGHTLEFT:
+                            case MAP_CASE_CONTENT.RIGHT:
                                 {
                                     if (m_posCase.X < (m_map.m_zmLargeur - 1))
                                     {
@@ -1192,7 +1192,7 @@ namespace Scale.GAME
                                     break;
                                 }
                             // ARROWS UP
-                            case MAP_CASE_CONTENT.ARROWS_UPDOWN:
+                            case MAP_CASE_CONTENT.UP:
                                 {
                                     if (m_posCase.Y > 0)
                                     {
@@ -1202,7 +1202,7 @@ namespace Scale.GAME
                                     break;
                                 }
                             // ARROWS DOWN
-                            case MAP_CASE_CONTENT.ARROWS_DOWNUP:
+                            case MAP_CASE_CONTENT.DOWN:
                                 {
                                     if (m_posCase.Y < (m_map.m_zmHauteur - 1))
                                     {

@@ -3066,7 +3066,7 @@ namespace Scale.GAME
             {
             case GAME_LEVEL_STATE_SCAN.SCAN :
                // On quitte le scan en relâchant Back.
-               if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTONS.BACK] & GAMEPAD_STATE.DOWN) == 0)
+               if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTON.BACK] & GAMEPAD_STATE.DOWN) == 0)
                   {
                   this.StopScanMode();
                   return;
@@ -3090,9 +3090,9 @@ namespace Scale.GAME
                   }
 
                // On bouge sur X.
-               if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTONS.LEFT] & GAMEPAD_STATE.DOWN) != 0)
+               if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTON.LLEFT] & GAMEPAD_STATE.DOWN) != 0)
                   {
-                  if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTONS.X] & GAMEPAD_STATE.DOWN) != 0)
+                  if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTON.X] & GAMEPAD_STATE.DOWN) != 0)
                      {
                      // Holding X doubles the cursor speed from 7 to 14 pixels per frame.
                      m_sprCursor.m_sprX -= _CSTE_MVT * 2;
@@ -3109,9 +3109,9 @@ namespace Scale.GAME
                      m_sprCursor.m_sprX = m_sprCursor.m_sprOriginX - 70;
                      }
                   }
-               else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTONS.RIGHT] & GAMEPAD_STATE.DOWN) != 0)
+               else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTON.LRIGHT] & GAMEPAD_STATE.DOWN) != 0)
                   {
-                  if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTONS.X] & GAMEPAD_STATE.DOWN) != 0)
+                  if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTON.X] & GAMEPAD_STATE.DOWN) != 0)
                      {
                      m_sprCursor.m_sprX += _CSTE_MVT * 2;
                      }
@@ -3127,9 +3127,9 @@ namespace Scale.GAME
                   }
 
                // On bouge sur Y.
-               if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTONS.UP] & GAMEPAD_STATE.DOWN) != 0)
+               if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTON.LUP] & GAMEPAD_STATE.DOWN) != 0)
                   {
-                  if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTONS.X] & GAMEPAD_STATE.DOWN) != 0)
+                  if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTON.X] & GAMEPAD_STATE.DOWN) != 0)
                      {
                      m_sprCursor.m_sprY -= _CSTE_MVT * 2;
                      }
@@ -3143,9 +3143,9 @@ namespace Scale.GAME
                      m_sprCursor.m_sprY = m_sprCursor.m_sprOriginY - 70;
                      }
                   }
-               else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTONS.DOWN] & GAMEPAD_STATE.DOWN) != 0)
+               else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTON.LDOWN] & GAMEPAD_STATE.DOWN) != 0)
                   {
-                  if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTONS.X] & GAMEPAD_STATE.DOWN) != 0)
+                  if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTON.X] & GAMEPAD_STATE.DOWN) != 0)
                      {
                      m_sprCursor.m_sprY += _CSTE_MVT * 2;
                      }
@@ -3387,7 +3387,7 @@ namespace Scale.GAME
                // Zoom
                //////////
 
-               if (((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTONS.A] & GAMEPAD_STATE.PRESSED) != 0) && (m_enmSelected != null || m_catSelected || m_tilSelected != null))
+               if (((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTON.A] & GAMEPAD_STATE.PRESSED) != 0) && (m_enmSelected != null || m_catSelected || m_tilSelected != null))
                   {
                   // On commence l'animation du zoom.
                   GAME_Camera.GACM_ZoomIn();
@@ -3530,7 +3530,7 @@ namespace Scale.GAME
             }
 
          // On quitte le zoom avec B.
-         if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTONS.B] & GAMEPAD_STATE.PRESSED) != 0)
+         if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTON.B] & GAMEPAD_STATE.PRESSED) != 0)
             {
             CLASS_MOD_FADE.Mod_FadeStartFadeOutBlack (15);
             CLASS_SND_CATEGORY.GetCategory("MusicEnigma").Ark_SndCtgSetEffectFadeOut(15);
@@ -3618,7 +3618,7 @@ namespace Scale.GAME
             {
             case GAME_LEVEL_STATE.PLATFORM:
                // Sign mode.
-               if (this.Player.onSign != Point.Zero && ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTONS.B] & GAMEPAD_STATE.PRESSED) != 0))
+               if (this.Player.onSign != Point.Zero && ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTON.B] & GAMEPAD_STATE.PRESSED) != 0))
                {
                   this.StartSignMode();
                   break;
@@ -3626,7 +3626,7 @@ namespace Scale.GAME
 
                if (m_activateItLoupe)
                   {
-                  if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTONS.BACK] & GAMEPAD_STATE.DOWN) != 0)
+                  if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTON.BACK] & GAMEPAD_STATE.DOWN) != 0)
                      {
                      this.StartScanMode();
                      // Falls through into scan processing on the same frame that scan mode starts.
@@ -3790,7 +3790,7 @@ namespace Scale.GAME
                break;
 
             case GAME_LEVEL_STATE.SIGN:
-               if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTONS.B] & GAMEPAD_STATE.PRESSED) != 0)
+               if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(byte)GAMEPAD_BUTTON.B] & GAMEPAD_STATE.PRESSED) != 0)
                   {
                   this.StopSignMode();
                   }

@@ -157,7 +157,7 @@ namespace Scale.INTRO
 
             m_timer--;
             if (m_timer < 0) { m_timer = 0; }
-            if ((m_timer == 0) && ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)button.A] & GAMEPAD_STATE.PRESSED) != 0))
+            if ((m_timer == 0) && ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.A] & GAMEPAD_STATE.PRESSED) != 0))
             {
                 CLASS_MOD_FADE.Mod_FadeStartFadeOut(30);
 

@@ -76,7 +76,7 @@ namespace Scale.OUTRO
         {
             m_timer--;
             if (m_timer < 0) { m_timer = 0; }
-            if ((m_timer == 0) && ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)button.A] & GAMEPAD_STATE.PRESSED) != 0))
+            if ((m_timer == 0) && ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.A] & GAMEPAD_STATE.PRESSED) != 0))
             {
                 // Page one and the prompt fade out together; TRANSITION waits on page one's fade
                 // flag before page two fades in.
@@ -118,7 +118,7 @@ namespace Scale.OUTRO
         {
             m_timer--;
             if (m_timer < 0) { m_timer = 0; }
-            if ((m_timer == 0) && ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)button.A] & GAMEPAD_STATE.PRESSED) != 0))
+            if ((m_timer == 0) && ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.A] & GAMEPAD_STATE.PRESSED) != 0))
             {
                 CLASS_MOD_FADE.Mod_FadeStartFadeOut(30);
 

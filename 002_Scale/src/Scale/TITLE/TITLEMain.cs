@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
 using LowLevel;
@@ -428,18 +427,18 @@ namespace Scale.TITLE
             }
 
             // calcul du d?placement
-            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GPAD_BUTTONS.Down] & GAMEPAD_STATE.PRESSED) != 0)
+            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.LDOWN] & GAMEPAD_STATE.PRESSED) != 0)
             {
                 MoveMenu(1);
             }
-            else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GPAD_BUTTONS.Up] & GAMEPAD_STATE.PRESSED) != 0)
+            else if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.LUP] & GAMEPAD_STATE.PRESSED) != 0)
             {
                 MoveMenu(-1);
             }
 
             // validation d'un menu
-            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GPAD_BUTTONS.A] & GAMEPAD_STATE.PRESSED) != 0 ||
-                 (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GPAD_BUTTONS.Start] & GAMEPAD_STATE.PRESSED) != 0)
+            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.A] & GAMEPAD_STATE.PRESSED) != 0 ||
+                 (CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.START] & GAMEPAD_STATE.PRESSED) != 0)
             {
                 switch (m_menuChoix)
                 {
@@ -480,7 +479,7 @@ namespace Scale.TITLE
             }
 
             // retour
-            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GPAD_BUTTONS.Back] & GAMEPAD_STATE.PRESSED) != 0)
+            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.BACK] & GAMEPAD_STATE.PRESSED) != 0)
             {
                 Game.Exit();
             }
@@ -522,7 +521,7 @@ namespace Scale.TITLE
         private void ProcessConfirm()
         {
             // validation d'un menu
-            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GPAD_BUTTONS.A] & GAMEPAD_STATE.PRESSED) != 0)
+            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.A] & GAMEPAD_STATE.PRESSED) != 0)
             {
                 // The choice is confirmed; this takes the same fade path as a direct new game,
                 // with the music fading as well.
@@ -536,7 +535,7 @@ namespace Scale.TITLE
             }
 
             // retour
-            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GPAD_BUTTONS.B] & GAMEPAD_STATE.PRESSED) != 0)
+            if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.B] & GAMEPAD_STATE.PRESSED) != 0)
             {
                 m_menuState = TITLE_STATE.SELECTION;
 
