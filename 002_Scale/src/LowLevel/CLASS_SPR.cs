@@ -120,10 +120,15 @@ namespace LowLevel
 		private float m_sprEftBounceAmpScale, m_sprEftBounceDecScale;
 		public static bool m_sprAnmAutoplayStopAll = false;
 		public static bool m_sprEftStopAll = false;
-		// Point magnification with each texture addressing the sprites use.
-		private static readonly SamplerState SAMPLER_WRAP = new SamplerState { Filter = TextureFilter.MinLinearMagPointMipLinear, AddressU = TextureAddressMode.Wrap, AddressV = TextureAddressMode.Wrap };
-		private static readonly SamplerState SAMPLER_MIRROR = new SamplerState { Filter = TextureFilter.MinLinearMagPointMipLinear, AddressU = TextureAddressMode.Mirror, AddressV = TextureAddressMode.Mirror };
-		private static readonly SamplerState SAMPLER_CLAMP = new SamplerState { Filter = TextureFilter.MinLinearMagPointMipLinear, AddressU = TextureAddressMode.Clamp, AddressV = TextureAddressMode.Clamp };
+		// Point magnification with each texture addressing the sprites use, made for the device
+		// that loads the textures: a state object can be bound to one device only.
+		private static GraphicsDevice m_sprSamplerDevice;
+		private static SamplerState SAMPLER_WRAP, SAMPLER_MIRROR, SAMPLER_CLAMP;
+
+		private static SamplerState Ark_SprNewSampler(TextureAddressMode _mode)
+		{
+			return new SamplerState { Filter = TextureFilter.MinLinearMagPointMipLinear, AddressU = _mode, AddressV = _mode };
+		}
 
 		//ini sprite
 		public CLASS_SPR(string _fichier, ContentManager _content, SpriteBatch _spriteBatch)
@@ -220,6 +225,13 @@ namespace LowLevel
 
 
 			
+			if (m_sprSamplerDevice != m_texture.GraphicsDevice)
+			{
+				m_sprSamplerDevice = m_texture.GraphicsDevice;
+				SAMPLER_WRAP = Ark_SprNewSampler(TextureAddressMode.Wrap);
+				SAMPLER_MIRROR = Ark_SprNewSampler(TextureAddressMode.Mirror);
+				SAMPLER_CLAMP = Ark_SprNewSampler(TextureAddressMode.Clamp);
+			}
 			//ini en "mirror" par defaut
 			m_texture.GraphicsDevice.SamplerStates[0] = SAMPLER_MIRROR;
 		}

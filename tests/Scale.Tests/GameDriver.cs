@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using Microsoft.Xna.Framework;
+
+namespace Scale.Tests
+{
+    /// <summary>
+    /// Runs the real GameScale in a window (Xvfb in CI) and plays a script of steps, one check a
+    /// frame, pressing the controller stand-in's buttons as a player would.
+    /// </summary>
+    internal sealed class GameDriver : GameComponent
+    {
+        // Buttons of SDL's virtual game controller, in the order its mapping gives them.
+        public enum Pad { A = 0, B = 1, X = 2, Y = 3, Back = 4, Start = 6, Up = 11, Down = 12, Left = 13, Right = 14 }
+
+        [DllImport("libSDL2-2.0.so.0")] private static extern IntPtr SDL_JoystickOpen(int deviceIndex);
+        [DllImport("libSDL2-2.0.so.0")] private static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+
+        private readonly List<(string what, Func<bool> done)> m_steps = new List<(string, Func<bool>)>();
+        private readonly int m_frameLimit;
+        private int m_frame;
+        private static IntPtr s_pad;
+        public string Failure;
+        public bool ExitedByDriver;
+
+        public GameScale Scale { get { return (GameScale)Game; } }
+
+        private GameDriver(GameScale game, int frameLimit) : base(game) { m_frameLimit = frameLimit; }
+
+        /// <summary>Builds the game as Program does, plays the script, and fails on a step not reached.</summary>
+        public static void Play(Action<GameDriver> script, int frameLimit = 6000, bool expectGameExit = false,
+            [CallerMemberName] string test = null, [CallerFilePath] string file = null)
+        {
+            // MonoGame starts SDL and OpenAL once a process: each game plays in a process of its own.
+            if (Environment.GetEnvironmentVariable("SCALE_TEST_GAME") != test)
+            {
+                RunInChild(System.IO.Path.GetFileNameWithoutExtension(file), test);
+                return;
+            }
+            Environment.SetEnvironmentVariable("SCALE_VIRTUAL_PAD", "1");
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "scale-tests"));
+            global::Scale.Stubs.VirtualController.PlugIn();
+            s_pad = SDL_JoystickOpen(0);
+            GameDriver driver;
+            using (GameScale game = new GameScale())
+            {
+                game.IsFixedTimeStep = false;
+                game.m_graphics.SynchronizeWithVerticalRetrace = false;
+                driver = new GameDriver(game, frameLimit);
+                game.Components.Add(driver);
+                script(driver);
+                game.Run();
+            }
+
+            if (driver.Failure != null)
+                throw new Xunit.Sdk.XunitException(driver.Failure);
+            if (expectGameExit == driver.ExitedByDriver)
+                throw new Xunit.Sdk.XunitException(expectGameExit ? "the game did not end by itself" : "the game ended before the script: " + driver.m_steps.FirstOrDefault().what);
+        }
+
+        private static void RunInChild(string testClass, string test)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", new[] { typeof(GameDriver).Assembly.Location, testClass, test });
+            start.Environment["SCALE_TEST_GAME"] = test;
+            start.RedirectStandardOutput = start.RedirectStandardError = true;
+            using (Process child = Process.Start(start))
+            {
+                Task<string> error = child.StandardError.ReadToEndAsync();
+                string output = child.StandardOutput.ReadToEnd();
+                child.WaitForExit();
+                if (child.ExitCode != 0)
+                    throw new Xunit.Sdk.XunitException(output + error.Result);
+            }
+        }
+
+        /// <summary>The child process: runs one test method and exits non-zero when it throws.</summary>
+        public static int Main(string[] args)
+        {
+            try
+            {
+                Type type = typeof(GameDriver).Assembly.GetType("Scale.Tests." + args[0]);
+                type.GetMethod(args[1]).Invoke(Activator.CreateInstance(type), null);
+                return 0;
+            }
+            catch (System.Reflection.TargetInvocationException e)
+            {
+                Console.WriteLine(e.InnerException.Message);
+                return 1;
+            }
+        }
+
+        public T Screen<T>() where T : class { return Game.Components.OfType<T>().FirstOrDefault(); }
+
+        public GameDriver Until(string what, Func<bool> done) { m_steps.Add((what, done)); return this; }
+
+        public GameDriver Do(Action action) { m_steps.Add(("do", () => { action(); return true; })); return this; }
+
+        public GameDriver Wait(int frames)
+        {
+            int left = frames;
+            return Until("wait", () => --left <= 0);
+        }
+
+        /// <summary>Holds the button down for a few frames, then lets go.</summary>
+        public GameDriver Press(Pad button, int frames = 3)
+        {
+            Do(() => SDL_JoystickSetVirtualButton(s_pad, (int)button, 1));
+            Wait(frames);
+            Do(() => SDL_JoystickSetVirtualButton(s_pad, (int)button, 0));
+            return Wait(3);
+        }
+
+        /// <summary>Boot logos, then Start on "Press Start", until the title menu shows.</summary>
+        public GameDriver ToTitleMenu()
+        {
+            Until("title", () => Screen<global::Scale.TITLE.TITLEMain>() != null);
+            Press(Pad.Start);
+            return Until("save loaded and menu shown", () => LowLevel.CLASS_SAVE.m_initOk && !LowLevel.CLASS_MOD_FADE.m_fadeIsFading);
+        }
+
+        public override void Update(GameTime gameTime)
+        {
+            if (++m_frame > m_frameLimit)
+            {
+                Failure = "not reached in " + m_frameLimit + " frames: " + m_steps[0].what;
+                Game.Exit();
+                return;
+            }
+            if (m_steps.Count > 0 && m_steps[0].done())
+                m_steps.RemoveAt(0);
+            if (m_steps.Count == 0)
+            {
+                ExitedByDriver = true;
+                Game.Exit();
+            }
+        }
+    }
+}
