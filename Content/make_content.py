@@ -260,6 +260,33 @@ def wiipart():
     return head + res + generator() * GEN_COUNT
 
 
+# ---------------------------------------------------------------- zoom maps (.xnb)
+EMPTY, FULL_CELL = 0x00, 0x80
+START, GOAL, STOP = 1, 2, 3
+# GAME_Lvl_{level}_Map_{enigma}[-k]: a corridor from START to GOAL, walls of STOP above and below.
+ZOOM_MAPS = ["0_Map_0", "1_Map_1", "1_Map_2", "1_Map_3", "1_Map_4-0"]
+
+
+def zoom_map():
+    width, height = 7, 3
+    cells = bytearray([FULL_CELL | STOP] * width + [FULL_CELL] * width + [FULL_CELL | STOP] * width)
+    cells[width] |= START
+    cells[2 * width - 1] |= GOAL
+    return struct.pack("<hhii", width, height, 8, 8) + bytes(cells)
+
+
+def xnb(payload, reader):
+    def seven_bit(n):
+        out = b""
+        while n >= 0x80:
+            out += bytes([(n & 0x7F) | 0x80])
+            n >>= 7
+        return out + bytes([n])
+    body = seven_bit(1) + seven_bit(len(reader)) + reader.encode() + struct.pack("<i", 0) + seven_bit(0) \
+        + seven_bit(1) + payload
+    return b"XNBd" + bytes([5, 0]) + struct.pack("<I", 10 + len(body)) + body
+
+
 # ---------------------------------------------------------------- fonts
 FONTS = {"GAME/Font/GAME_TextBox": 20, "GAME/Font/GAME_Timer": 32, "tmp/hop": 12}
 
@@ -307,6 +334,8 @@ def main():
     write("Sounds/PIXEL_WaveBank.xwb", xwb())
     write("Sounds/PIXEL_SoundBank.xsb", xsb())
     write("Particules/Particules.wiipart", wiipart())
+    for name in ZOOM_MAPS:
+        write("GAME/Levels/GAME_Lvl_%s.xnb" % name, xnb(zoom_map(), "Scale.ZoomMapContentReader, Scale"))
     copies = ["Sounds/PIXEL_Sounds.xgs", "Sounds/PIXEL_WaveBank.xwb", "Sounds/PIXEL_SoundBank.xsb",
               "Particules/Particules.wiipart"]
     levels = os.path.join(HERE, "GAME", "Levels")
