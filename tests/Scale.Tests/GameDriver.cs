@@ -123,6 +123,56 @@ namespace Scale.Tests
             return Until("save loaded and menu shown", () => LowLevel.CLASS_SAVE.m_initOk && !LowLevel.CLASS_MOD_FADE.m_fadeIsFading);
         }
 
+        private static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>The level GAMEMain plays, once loaded.</summary>
+        public global::Scale.GAME.Level Level
+        {
+            get
+            {
+                global::Scale.GAME.GAMEMain main = Screen<global::Scale.GAME.GAMEMain>();
+                return main == null ? null : (global::Scale.GAME.Level)Field(main, "m_level");
+            }
+        }
+
+        /// <summary>True once the level's start card has gone and the level runs.</summary>
+        public bool LevelRunning(int index)
+        {
+            global::Scale.GAME.GAMEMain main = Screen<global::Scale.GAME.GAMEMain>();
+            return main != null && Level != null && main.m_levelIndex == index && (int)Field(main, "m_timerIntro") == 0
+                && !LowLevel.CLASS_MOD_FADE.m_fadeIsFading;
+        }
+
+        /// <summary>Presses the button again and again until the condition holds.</summary>
+        public GameDriver PressUntil(Pad button, string what, Func<bool> done)
+        {
+            int frame = 0;
+            return Until(what, () =>
+            {
+                if (done())
+                    return true;
+                SDL_JoystickSetVirtualButton(s_pad, (int)button, (byte)(++frame % 8 < 4 ? 1 : 0));
+                return false;
+            }).Do(() => SDL_JoystickSetVirtualButton(s_pad, (int)button, 0));
+        }
+
+        /// <summary>New Game, through the intro, until level 0 runs.</summary>
+        public GameDriver ToLevel0()
+        {
+            return ToTitleMenu().Press(Pad.A)
+                .PressUntil(Pad.A, "level 0 running", () => LevelRunning(0));
+        }
+
+        /// <summary>Puts the cat on a cell of the map, standing on its floor.</summary>
+        public GameDriver PutCat(int x, int y)
+        {
+            return Do(() => Level.Player.Reset(global::Scale.GAME.RectangleExtensions.GetBottomCenter(Level.GetBounds(x, y))))
+                .Until("cat on the ground", () => Level.Player.IsOnGround);
+        }
+
         public override void Update(GameTime gameTime)
         {
             if (++m_frame > m_frameLimit)

@@ -1,0 +1,42 @@
+using LowLevel;
+using Scale.GAME;
+using Scale.TITLE;
+using Xunit;
+using static Scale.Tests.GameDriver;
+
+namespace Scale.Tests
+{
+    /// <summary>In a level, through GAMEMain and Level as the game joins them.</summary>
+    [Collection("Game")]
+    public class LevelTests
+    {
+        [Fact]
+        public void SignOpensAndClosesAndSignRGivesTheMagnifier()
+        {
+            Play(d => d.ToLevel0()
+                .Do(() => Assert.False(d.Level.m_activateItLoupe))
+                .PutCat(4, 7)
+                .Press(Pad.B)
+                .Until("sign open", () => d.Level.m_state == GAME_LEVEL_STATE.SIGN)
+                .Press(Pad.B)
+                .Until("sign closed", () => d.Level.m_state == GAME_LEVEL_STATE.PLATFORM)
+                .Do(() => Assert.False(d.Level.m_activateItLoupe))
+                .PutCat(9, 7)
+                .Press(Pad.B)
+                .Until("sign r open", () => d.Level.m_state == GAME_LEVEL_STATE.SIGN)
+                .Press(Pad.B)
+                .Until("magnifier given", () => d.Level.m_activateItLoupe));
+        }
+
+        [Fact]
+        public void PauseAndQuitToTheTitle()
+        {
+            Play(d => d.ToLevel0()
+                .Press(Pad.Start)
+                .Until("paused", () => d.Level.m_pause)
+                .Wait(30)
+                .Press(Pad.B)
+                .Until("title", () => d.Screen<TITLEMain>() != null));
+        }
+    }
+}
