@@ -123,7 +123,7 @@ namespace Scale.Tests
             return Until("save loaded and menu shown", () => LowLevel.CLASS_SAVE.m_initOk && !LowLevel.CLASS_MOD_FADE.m_fadeIsFading);
         }
 
-        private static object Field(object owner, string name)
+        public static object Field(object owner, string name)
         {
             return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
         }
@@ -171,6 +171,35 @@ namespace Scale.Tests
         {
             return Do(() => Level.Player.Reset(global::Scale.GAME.RectangleExtensions.GetBottomCenter(Level.GetBounds(x, y))))
                 .Until("cat on the ground", () => Level.Player.IsOnGround);
+        }
+
+        public GameDriver Hold(Pad button, bool down)
+        {
+            return Do(() => SDL_JoystickSetVirtualButton(s_pad, (int)button, (byte)(down ? 1 : 0)));
+        }
+
+        /// <summary>
+        /// With the magnifier: holds Back for scan mode, puts the scan cursor on the target cell,
+        /// zooms in with A, walks the zoom map's corridor to its goal with Right and enters the
+        /// enigma with A.
+        /// </summary>
+        public GameDriver ScanZoomToEnigma(int x, int y)
+        {
+            return Hold(Pad.Back, true)
+                .Until("scan mode", () => Level.m_state == global::Scale.GAME.GAME_LEVEL_STATE.SCAN)
+                .Do(() =>
+                {
+                    LowLevel.CLASS_SPR cursor = (LowLevel.CLASS_SPR)Field(Level, "m_sprCursor");
+                    Vector2 target = Vector2.Transform(Level.GetBounds(x, y).Center.ToVector2(), global::Scale.GAME.GAME_Camera.m_camera);
+                    cursor.m_sprX = target.X;
+                    cursor.m_sprY = target.Y;
+                })
+                .Until("target selected", () => Field(Level, "m_tilSelected") != null || Field(Level, "m_enmSelected") != null || (bool)Field(Level, "m_catSelected"))
+                .Press(Pad.A)
+                .Until("zoom map", () => Level.m_state == global::Scale.GAME.GAME_LEVEL_STATE.ZOOM)
+                .Hold(Pad.Back, false)
+                .PressUntil(Pad.Right, "goal reached", () => (bool)Field(Field(Level, "map"), "m_goalOn"))
+                .PressUntil(Pad.A, "enigma", () => Level.m_state == global::Scale.GAME.GAME_LEVEL_STATE.ENIGMA);
         }
 
         public override void Update(GameTime gameTime)

@@ -29,6 +29,21 @@ namespace Scale.Tests
         }
 
         [Fact]
+        public void ExitSwitchThroughScanAndZoomOpensTheExitAndTheExitWins()
+        {
+            Play(d => d.ToLevel0()
+                .Do(() => { Assert.False(d.Level.m_exitOn); d.Level.m_activateItLoupe = true; })
+                .PutCat(21, 7)
+                .ScanZoomToEnigma(23, 5)
+                .Press(Pad.A)
+                .Until("exit on", () => d.Level.m_exitOn)
+                .Until("back on the platform", () => d.Level.m_state == GAME_LEVEL_STATE.PLATFORM)
+                .PutCat(27, 7)
+                .Until("level 0 recorded", () => CLASS_SAVE.m_saveData.m_savLevels[0])
+                .Until("level 1 running", () => d.LevelRunning(1)), frameLimit: 12000);
+        }
+
+        [Fact]
         public void PauseAndQuitToTheTitle()
         {
             Play(d => d.ToLevel0()
