@@ -43,7 +43,10 @@ namespace Scale.Tests
                 return;
             }
             Environment.SetEnvironmentVariable("SCALE_VIRTUAL_PAD", "1");
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "scale-tests"));
+            string dataHome = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "scale-tests-" + test);
+            if (System.IO.Directory.Exists(dataHome))
+                System.IO.Directory.Delete(dataHome, true);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
             global::Scale.Stubs.VirtualController.PlugIn();
             s_pad = SDL_JoystickOpen(0);
             GameDriver driver;
@@ -164,6 +167,24 @@ namespace Scale.Tests
         {
             return ToTitleMenu().Press(Pad.A)
                 .PressUntil(Pad.A, "level 0 running", () => LevelRunning(0));
+        }
+
+        /// <summary>
+        /// A bought game whose save has level 0 finished: Continue, then Grassland, until level 1
+        /// runs. Buying is the test's own call; the stand-in never sells.
+        /// </summary>
+        public GameDriver ToLevel1()
+        {
+            Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode = false;
+            LowLevel.CLASS_SAVE.CLASS_SAVEDATA save = new LowLevel.CLASS_SAVE.CLASS_SAVEDATA();
+            save.m_savLevels[0] = true;
+            LowLevel.CLASS_SAVE.DoSaveGame(new Microsoft.Xna.Framework.Storage.StorageDevice(), save, PlayerIndex.One);
+            return ToTitleMenu()
+                .Until("Continue offered", () => Screen<global::Scale.TITLE.TITLEMain>().m_menuChoix == 1)
+                .Press(Pad.A)
+                .Until("continue screen", () => Screen<global::Scale.CONTINUE.CONTMain>() != null && !LowLevel.CLASS_MOD_FADE.m_fadeIsFading)
+                .Press(Pad.A)
+                .Until("level 1 running", () => LevelRunning(1));
         }
 
         /// <summary>Puts the cat on a cell of the map, standing on its floor.</summary>

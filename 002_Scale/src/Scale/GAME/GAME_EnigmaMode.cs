@@ -496,6 +496,8 @@ namespace Scale.GAME {
                 m_param = _param;
                 break;
             case GANG_TYPE.TREASURE:
+                m_param = _param;
+
                 m_sprPixelRelic[m_level.m_levelIndex - 1, m_param].m_sprRGBA.A = 255;
                 m_sprPixelRelic[m_level.m_levelIndex - 1, m_param].m_sprEftFadeOn = false;
                 m_sprPixelRelic[m_level.m_levelIndex - 1, m_param].m_sprFrmStart = 0;
@@ -503,8 +505,6 @@ namespace Scale.GAME {
                 m_sprPixelRelic[m_level.m_levelIndex - 1, m_param].m_sprFrmLoop = 0;
                 m_sprPixelRelic[m_level.m_levelIndex - 1, m_param].m_sprFrmCur = 0;
                 m_sprPixelRelic[m_level.m_levelIndex - 1, m_param].m_sprAnmSpeedCur = 0;
-
-                m_param = _param;
 
                 if (CLASS_SAVE.m_saveData.m_savTresors[m_level.m_levelIndex - 1][m_param] == true) {
                     m_level.FindTreasure((short)m_param);
