@@ -264,7 +264,8 @@ def wiipart():
 EMPTY, FULL_CELL = 0x00, 0x80
 START, GOAL, STOP = 1, 2, 3
 # GAME_Lvl_{level}_Map_{enigma}[-k]: a corridor from START to GOAL, walls of STOP above and below.
-ZOOM_MAPS = ["0_Map_0", "1_Map_1", "1_Map_2", "1_Map_3", "1_Map_4-0"]
+ZOOM_MAPS = ["0_Map_0", "1_Map_4-0", "2_Map_4", "2_Map_5-0", "3_Map_4", "3_Map_5-0", "4_Map_4", "5_Map_4",
+             "6_Map_4"] + ["%d_Map_%d" % (level, treasure) for level in range(1, 7) for treasure in (1, 2, 3)]
 
 
 def zoom_map():

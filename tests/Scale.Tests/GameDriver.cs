@@ -170,21 +170,31 @@ namespace Scale.Tests
         }
 
         /// <summary>
-        /// A bought game whose save has level 0 finished: Continue, then Grassland, until level 1
-        /// runs. Buying is the test's own call; the stand-in never sells.
+        /// A bought game whose save has the levels before it finished: Continue, then that row,
+        /// until the level runs. Buying is the test's own call; the stand-in never sells.
         /// </summary>
-        public GameDriver ToLevel1()
+        public GameDriver ToLevel(int index, bool allTreasures = false)
         {
             Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode = false;
             LowLevel.CLASS_SAVE.CLASS_SAVEDATA save = new LowLevel.CLASS_SAVE.CLASS_SAVEDATA();
-            save.m_savLevels[0] = true;
+            for (int i = 0; i < index; i++)
+                save.m_savLevels[i] = true;
+            foreach (bool[] treasures in save.m_savTresors)
+                for (int i = 0; i < treasures.Length; i++)
+                    treasures[i] = allTreasures;
             LowLevel.CLASS_SAVE.DoSaveGame(new Microsoft.Xna.Framework.Storage.StorageDevice(), save, PlayerIndex.One);
             return ToTitleMenu()
                 .Until("Continue offered", () => Screen<global::Scale.TITLE.TITLEMain>().m_menuChoix == 1)
                 .Press(Pad.A)
                 .Until("continue screen", () => Screen<global::Scale.CONTINUE.CONTMain>() != null && !LowLevel.CLASS_MOD_FADE.m_fadeIsFading)
+                .Until("row of the level", () => Screen<global::Scale.CONTINUE.CONTMain>().m_menuChoix == index - 1)
                 .Press(Pad.A)
-                .Until("level 1 running", () => LevelRunning(1));
+                .Until("level " + index + " running", () => LevelRunning(index));
+        }
+
+        public System.Collections.Generic.List<global::Scale.GAME.GAME_Enemy> Enemies
+        {
+            get { return (System.Collections.Generic.List<global::Scale.GAME.GAME_Enemy>)Field(Level, "enemies"); }
         }
 
         /// <summary>Puts the cat on a cell of the map, standing on its floor.</summary>
@@ -208,14 +218,23 @@ namespace Scale.Tests
         {
             return Hold(Pad.Back, true)
                 .Until("scan mode", () => Level.m_state == global::Scale.GAME.GAME_LEVEL_STATE.SCAN)
-                .Do(() =>
-                {
-                    LowLevel.CLASS_SPR cursor = (LowLevel.CLASS_SPR)Field(Level, "m_sprCursor");
-                    Vector2 target = Vector2.Transform(Level.GetBounds(x, y).Center.ToVector2(), global::Scale.GAME.GAME_Camera.m_camera);
-                    cursor.m_sprX = target.X;
-                    cursor.m_sprY = target.Y;
-                })
-                .Until("target selected", () => Field(Level, "m_tilSelected") != null || Field(Level, "m_enmSelected") != null || (bool)Field(Level, "m_catSelected"))
+                .Do(() => SetCursor(Level.GetBounds(x, y).Center.ToVector2()))
+                .ZoomThroughSelection();
+        }
+
+        /// <summary>Puts the scan cursor on a point of the level.</summary>
+        public void SetCursor(Vector2 world)
+        {
+            LowLevel.CLASS_SPR cursor = (LowLevel.CLASS_SPR)Field(Level, "m_sprCursor");
+            Vector2 target = Vector2.Transform(world, global::Scale.GAME.GAME_Camera.m_camera);
+            cursor.m_sprX = target.X;
+            cursor.m_sprY = target.Y;
+        }
+
+        /// <summary>From a selected target in scan mode to its enigma.</summary>
+        public GameDriver ZoomThroughSelection()
+        {
+            return Until("target selected", () => Field(Level, "m_tilSelected") != null || Field(Level, "m_enmSelected") != null || (bool)Field(Level, "m_catSelected"))
                 .Press(Pad.A)
                 .Until("zoom map", () => Level.m_state == global::Scale.GAME.GAME_LEVEL_STATE.ZOOM)
                 .Hold(Pad.Back, false)

@@ -46,7 +46,7 @@ namespace Scale.Tests
         [Fact]
         public void BonusAndTreasureEnigmasGiveEnergyAndTreasures()
         {
-            Play(d => d.ToLevel1()
+            Play(d => d.ToLevel(1)
                 .PutCat(12, 7)
                 .Do(() => { d.Level.Player.m_catEnergy = d.Level.Player.m_catEnergyHeal = 2; })
                 .ScanZoomToEnigma(13, 6)
@@ -71,7 +71,7 @@ namespace Scale.Tests
         public void DeathReloadsTheLevelFromTheCheckpoint()
         {
             Level first = null;
-            Play(d => d.ToLevel1()
+            Play(d => d.ToLevel(1)
                 .PutCat(20, 7)
                 .Until("checkpoint on", () => d.Level.m_checkpointOn)
                 .Do(() =>
@@ -94,7 +94,7 @@ namespace Scale.Tests
         public void SpringLaunchesTheCat()
         {
             float ground = 0;
-            Play(d => d.ToLevel1()
+            Play(d => d.ToLevel(1)
                 .Do(() => ground = d.Level.GetBounds(12, 7).Bottom)
                 .PutCat(11, 7)
                 .Do(() => d.Level.Player.Reset(new Microsoft.Xna.Framework.Vector2(12 * 88 + 44, ground)))
@@ -110,6 +110,119 @@ namespace Scale.Tests
                 .Wait(30)
                 .Press(Pad.B)
                 .Until("title", () => d.Screen<TITLEMain>() != null));
+        }
+    
+        [Fact]
+        public void RockheadCodeOpensTheCaveAndTheLightTriggersAndEnigmaLight()
+        {
+            Play(d => d.ToLevel(2)
+                .PutCat(23, 8)
+                .ScanZoomToEnigma(25, 7)
+                .Press(Pad.Up).Press(Pad.Up).Press(Pad.Up).Press(Pad.Up)
+                .Press(Pad.Right)
+                .Press(Pad.Up).Press(Pad.Up)
+                .Press(Pad.A)
+                .Until("rockhead dead", () => d.Enemies.Exists(e => e is GAME_Enemy_Rockhead && e.m_dead))
+                .Until("back on the platform", () => d.Level.m_state == GAME_LEVEL_STATE.PLATFORM)
+                .Hold(Pad.Back, false)
+                // Walking through a light trigger one way darkens the cave, the other way lights it.
+                .PutCat(10, 8)
+                .Hold(Pad.Right, true)
+                .Until("past the trigger", () => d.Level.Player.Position.X > 14 * 88)
+                .Hold(Pad.Right, false)
+                .Until("dark", () => !d.Level.m_activateItLumiere)
+                .Hold(Pad.Left, true)
+                .Until("back past the trigger", () => d.Level.Player.Position.X < 11 * 88)
+                .Hold(Pad.Left, false)
+                .Until("light again", () => d.Level.m_activateItLumiere)
+                .Hold(Pad.Right, true)
+                .Until("dark again", () => d.Level.Player.Position.X > 14 * 88 && !d.Level.m_activateItLumiere)
+                .Hold(Pad.Right, false)
+                .PutCat(35, 8)
+                .ScanZoomToEnigma(36, 6)
+                .Press(Pad.A)
+                .Until("light enigma lit", () => ((CLASS_SPR)Field(d.Level, "m_sprMaskLumiere")).m_sprRGBA.A == 0), frameLimit: 20000);
+        }
+
+        [Fact]
+        public void ToxinCureAndTreeCut()
+        {
+            Play(d => d.ToLevel(3)
+                .PutCat(7, 8)
+                .Until("poisoned", () => d.Level.Player.isToxic != 0)
+                .Hold(Pad.Back, true)
+                .Until("scan mode", () => d.Level.m_state == GAME_LEVEL_STATE.SCAN)
+                .Do(() => d.SetCursor(d.Level.Player.Position - new Microsoft.Xna.Framework.Vector2(0, 60)))
+                .ZoomThroughSelection()
+                .Press(Pad.A)
+                .Until("cured", () => d.Level.Player.isToxic == 0)
+                .Until("back on the platform", () => d.Level.m_state == GAME_LEVEL_STATE.PLATFORM)
+                .Hold(Pad.Back, false)
+                .PutCat(33, 8)
+                .ScanZoomToEnigma(31, 8)
+                .PressUntil(Pad.A, "tree cut", () => d.Level.GetTile(31, 8).m_type == GATI_TYPE.CUT_ON)
+                .Do(() =>
+                {
+                    for (int x = 26; x <= 30; x++)
+                        Assert.Equal(GATI_TYPE.WOOD_FULL_DOWN, d.Level.GetTile(x, 8).m_type);
+                    Assert.Equal(GATI_TYPE.WOOD_EMPTY, d.Level.GetTile(31, 5).m_type);
+                }), frameLimit: 20000);
+        }
+
+        [Fact]
+        public void FreezingTheWeatherMachineTurnsWaterToIce()
+        {
+            Play(d => d.ToLevel(4)
+                .Do(() => Assert.Equal(GATI_TYPE.WATER, d.Level.GetTile(20, 9).m_type))
+                .PutCat(30, 8)
+                .ScanZoomToEnigma(33, 5)
+                .Press(Pad.A)
+                .Until("frozen", () => d.Level.m_frozenOn)
+                .Do(() => Assert.Equal(GATI_TYPE.ICE, d.Level.GetTile(20, 9).m_type)), frameLimit: 12000);
+        }
+
+        [Fact]
+        public void RevealSignEnigmaShowsTheSign()
+        {
+            Play(d => d.ToLevel(5)
+                .PutCat(25, 8)
+                .ScanZoomToEnigma(27, 8)
+                .Press(Pad.A)
+                .Until("sign shown", () => d.Level.GetTile(27, 8) is GAME_Tile_Sign), frameLimit: 12000);
+        }
+
+        [Fact]
+        public void ButtonCombinationBeatsTheBulldog()
+        {
+            Play(d => d.ToLevel(6)
+                // Stomped, the bulldog shows its enigma for a while.
+                .Do(() => d.Level.Player.Reset(new Microsoft.Xna.Framework.Vector2(27 * 88 + 44, 5 * 88)))
+                .Until("bulldog hit", () => d.Enemies.Exists(e => e is GAME_Enemy_Enigma && e.m_enigma != -1))
+                .ScanZoomToEnigma(27, 8)
+                .Press(Pad.Up).Press(Pad.Down).Press(Pad.Left).Press(Pad.Right)
+                .Until("bulldog beaten", () => d.Enemies.Exists(e => e is GAME_Enemy_Enigma && e.m_dead)), frameLimit: 12000);
+        }
+
+        [Fact]
+        public void FinishingTheLastLevelPlaysTheOutroThenTheEndingTheTreasuresEarn()
+        {
+            Play(d => d.ToLevel(6)
+                .PutCat(36, 8)
+                .Until("outro", () => d.Screen<Scale.OUTRO.OUTROMain>() != null)
+                .Do(() => Assert.True(CLASS_SAVE.m_saveData.m_savLevels[6]))
+                .PressUntil(Pad.A, "ending", () => d.Screen<Scale.END.ENDMain>() != null)
+                .Do(() => Assert.Equal(Scale.END.END_STATE.END1, Field(d.Screen<Scale.END.ENDMain>(), "m_state")))
+                .Wait(60)
+                .PressUntil(Pad.A, "title", () => d.Screen<TITLEMain>() != null), frameLimit: 12000);
+        }
+
+        [Fact]
+        public void AllEighteenTreasuresEarnTheSecondEnding()
+        {
+            Play(d => d.ToLevel(6, allTreasures: true)
+                .PutCat(36, 8)
+                .PressUntil(Pad.A, "ending", () => d.Screen<Scale.END.ENDMain>() != null)
+                .Do(() => Assert.Equal(Scale.END.END_STATE.END2, Field(d.Screen<Scale.END.ENDMain>(), "m_state"))), frameLimit: 12000);
         }
     }
 }

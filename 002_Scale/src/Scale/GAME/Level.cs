@@ -3610,7 +3610,7 @@ namespace Scale.GAME
             if (m_sprMaskLumiere.m_sprEftFadeOn == false)
                {
                m_lumiereToActivate = false;
-               m_lumiereToActivate = true;
+               m_activateItLumiere = true;
                }
             }
 
