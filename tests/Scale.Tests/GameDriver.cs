@@ -92,7 +92,7 @@ namespace Scale.Tests
             }
             catch (System.Reflection.TargetInvocationException e)
             {
-                Console.WriteLine(e.InnerException.Message);
+                Console.WriteLine(e.InnerException);
                 return 1;
             }
         }
@@ -128,7 +128,7 @@ namespace Scale.Tests
 
         public static object Field(object owner, string name)
         {
-            return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+            return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(owner);
         }
 
         /// <summary>The level GAMEMain plays, once loaded.</summary>

@@ -118,9 +118,10 @@ namespace Scale.Tests
             Play(d => d.ToLevel(2)
                 .PutCat(23, 8)
                 .ScanZoomToEnigma(25, 7)
-                .Press(Pad.Up).Press(Pad.Up).Press(Pad.Up).Press(Pad.Up)
+                // The code is the one the enigma shows from the cat's energy.
+                .PressUntil(Pad.Up, "tens", () => Figure(d, 0) == Code(d) / 10)
                 .Press(Pad.Right)
-                .Press(Pad.Up).Press(Pad.Up)
+                .PressUntil(Pad.Up, "units", () => Figure(d, 1) == Code(d) % 10)
                 .Press(Pad.A)
                 .Until("rockhead dead", () => d.Enemies.Exists(e => e is GAME_Enemy_Rockhead && e.m_dead))
                 .Until("back on the platform", () => d.Level.m_state == GAME_LEVEL_STATE.PLATFORM)
@@ -143,6 +144,10 @@ namespace Scale.Tests
                 .Press(Pad.A)
                 .Until("light enigma lit", () => ((CLASS_SPR)Field(d.Level, "m_sprMaskLumiere")).m_sprRGBA.A == 0), frameLimit: 20000);
         }
+
+        private static int Code(GameDriver d) { return (int)Field(Field(d.Level, "m_enigmaCurrent"), "m_param"); }
+
+        private static int Figure(GameDriver d, int i) { return ((CLASS_SPR[])Field(Field(d.Level, "m_enigmaCurrent"), "m_sprNbFiguresTab"))[i].m_sprFrmCur; }
 
         [Fact]
         public void ToxinCureAndTreeCut()
