@@ -16,7 +16,7 @@ namespace Scale.Tests
     internal sealed class GameDriver : GameComponent
     {
         // Buttons of SDL's virtual game controller, in the order its mapping gives them.
-        public enum Pad { A = 0, B = 1, X = 2, Y = 3, Back = 4, Start = 6, Up = 11, Down = 12, Left = 13, Right = 14 }
+        public enum Pad { A = 0, B = 1, X = 2, Y = 3, Back = 4, Start = 6, LeftShoulder = 9, Up = 11, Down = 12, Left = 13, Right = 14 }
 
         [DllImport("libSDL2-2.0.so.0")] private static extern IntPtr SDL_JoystickOpen(int deviceIndex);
         [DllImport("libSDL2-2.0.so.0")] private static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);

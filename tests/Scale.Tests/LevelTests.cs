@@ -91,6 +91,34 @@ namespace Scale.Tests
         }
 
         [Fact]
+        public void StompsFillTheGaugeAndAFullGaugeMeows()
+        {
+            GAME_Enemy apple = null;
+            Play(d => d.ToLevel(1)
+                .Do(() =>
+                {
+                    apple = d.Enemies.Find(e => e.m_type == GAEN_TYPE.APPLE);
+                    d.Level.Player.Reset(apple.Position - new Microsoft.Xna.Framework.Vector2(0, 3 * 88));
+                })
+                .Until("apple stomped", () => apple.m_dead)
+                .Do(() => Assert.Equal(1, d.Level.Player.m_catMaouJauge))
+                .PutCat(15, 7)
+                .Do(() => d.Level.Player.m_catMaouJauge = Scale.GAME.GAME_Cat.CAT_MAOU_NB_ENEMIES)
+                .Press(Pad.LeftShoulder)
+                .Until("meow", () => d.Level.Player.m_catMaouJauge == 0));
+        }
+
+        [Fact]
+        public void WaterCostsEnergyAndBringsTheCatBack()
+        {
+            Play(d => d.ToLevel(1)
+                .Do(() => d.Level.Player.Reset(new Microsoft.Xna.Framework.Vector2(6 * 88 + 44, 6 * 88)))
+                .Until("energy lost", () => d.Level.Player.m_catEnergy < 6)
+                .Until("back on safe ground", () => d.Level.Player.IsOnGround && d.Level.Player.IsAlive
+                    && d.Level.GetTile((int)(d.Level.Player.Position.X / 88), 8).m_type != GATI_TYPE.WATER));
+        }
+
+        [Fact]
         public void SpringLaunchesTheCat()
         {
             float ground = 0;
