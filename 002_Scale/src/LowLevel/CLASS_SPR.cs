@@ -120,10 +120,10 @@ namespace LowLevel
 		private float m_sprEftBounceAmpScale, m_sprEftBounceDecScale;
 		public static bool m_sprAnmAutoplayStopAll = false;
 		public static bool m_sprEftStopAll = false;
-		// Point magnification with each texture addressing the sprites use, made for the device
-		// that loads the textures: a state object can be bound to one device only.
-		private static GraphicsDevice m_sprSamplerDevice;
-		private static SamplerState SAMPLER_WRAP, SAMPLER_MIRROR, SAMPLER_CLAMP;
+		// Point magnification with each texture addressing the sprites use.
+		private static readonly SamplerState SAMPLER_WRAP = Ark_SprNewSampler(TextureAddressMode.Wrap);
+		private static readonly SamplerState SAMPLER_MIRROR = Ark_SprNewSampler(TextureAddressMode.Mirror);
+		private static readonly SamplerState SAMPLER_CLAMP = Ark_SprNewSampler(TextureAddressMode.Clamp);
 
 		private static SamplerState Ark_SprNewSampler(TextureAddressMode _mode)
 		{
@@ -225,13 +225,6 @@ namespace LowLevel
 
 
 			
-			if (m_sprSamplerDevice != m_texture.GraphicsDevice)
-			{
-				m_sprSamplerDevice = m_texture.GraphicsDevice;
-				SAMPLER_WRAP = Ark_SprNewSampler(TextureAddressMode.Wrap);
-				SAMPLER_MIRROR = Ark_SprNewSampler(TextureAddressMode.Mirror);
-				SAMPLER_CLAMP = Ark_SprNewSampler(TextureAddressMode.Clamp);
-			}
 			//ini en "mirror" par defaut
 			m_texture.GraphicsDevice.SamplerStates[0] = SAMPLER_MIRROR;
 		}
