@@ -329,7 +329,7 @@ def main():
     for name, size in FONTS.items():
         write(name + ".spritefont", spritefont(size).encode())
         mgcb += ["#begin %s.spritefont" % name, "/importer:FontDescriptionImporter",
-                 "/processor:FontDescriptionProcessor", "/processorParam:PremultiplyAlpha=True",
+                 "/processor:FontDescriptionProcessor", "/processorParam:PremultiplyAlpha=False",
                  "/processorParam:TextureFormat=Compressed", "/build:%s.spritefont" % name, ""]
     write("Sounds/PIXEL_Sounds.xgs", xgs())
     write("Sounds/PIXEL_WaveBank.xwb", xwb())
