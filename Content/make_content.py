@@ -8,8 +8,8 @@ file is the big-endian .wiipart CLASS_PARTICULE.Ark_PartLoad reads.
 import os, struct, zlib
 
 HERE = os.path.dirname(os.path.abspath(__file__))
-SHARED_LISTS = {
-    "textures": """LOGO/LOGO_Fendevia LOGO/LOGO_Pasta QuadNoir QuadBlanc TITLE/TITLE_Bg TITLE/TITLE_Logo
+TEXTURES = (
+    """LOGO/LOGO_Fendevia LOGO/LOGO_Pasta QuadNoir QuadBlanc TITLE/TITLE_Bg TITLE/TITLE_Logo
 TITLE/TITLE_Start TITLE/TITLE_Start_contour TITLE/TITLE_Menu_new_game TITLE/TITLE_Menu_continue
 TITLE/TITLE_Menu_credits TITLE/TITLE_Menu_purchase TITLE/TITLE_Cursor TITLE/TITLE_TextBox
 TITLE/TITLE_A_button TITLE/TITLE_B_button CONT/CONT_Bg CONT/CONT_Menu_grassland CONT/CONT_Menu_cave
@@ -49,8 +49,8 @@ Quit""".split()]
     + ["GAME/Enigma/GAME_Enigma_Lvl%d-%d" % (l, k) for l in range(1, 7) for k in range(1, 4)]
     + ["GAME/Zoom/GAME_Zoom_" + n for n in """Square_full Square_start Square_goal Square_stop_1 Square_stop_2
 Square_arrows_1 Square_arrows_2 Square_help cursor Timer Escape cursor_arrows radar Goal_exclamation Goal_A
-shade Mini_fond Mini_marqueur Mini_bordure""".split()],
-}
+shade Mini_fond Mini_marqueur Mini_bordure""".split()]
+)
 
 CUES = """MUS_CREDITS MUS_GAME_Cave MUS_GAME_City MUS_GAME_Enigme_NoTimer MUS_GAME_Enigme_Timer MUS_GAME_Intro
 MUS_GAME_Lose MUS_GAME_Sky MUS_GAME_Space MUS_GAME_Tree MUS_GAME_Tuto_Prairie MUS_GAME_Win MUS_TITLE SFX_GAME_Back
@@ -261,7 +261,7 @@ def wiipart():
 
 
 # ---------------------------------------------------------------- zoom maps (.xnb)
-EMPTY, FULL_CELL = 0x00, 0x80
+FULL_CELL = 0x80
 START, GOAL, STOP = 1, 2, 3
 # GAME_Lvl_{level}_Map_{enigma}[-k]: a corridor from START to GOAL, walls of STOP above and below.
 ZOOM_MAPS = ["0_Map_0", "1_Map_4-0", "2_Map_4", "2_Map_5-0", "3_Map_4", "3_Map_5-0", "4_Map_4", "5_Map_4",
@@ -317,7 +317,7 @@ def main():
             "/config:", "/profile:Reach", "/compress:False", "",
             "#-------------------------------- References --------------------------------#", "",
             "#---------------------------------- Content ---------------------------------#", ""]
-    textures = SHARED_LISTS["textures"] + ["Particules/" + PARTICLE_TEXTURE]
+    textures = TEXTURES + ["Particules/" + PARTICLE_TEXTURE]
     for name in textures:
         w, h = size_of(name)
         write(name + ".png", png(w, h, colour_of(name)))

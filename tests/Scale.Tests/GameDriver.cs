@@ -28,8 +28,6 @@ namespace Scale.Tests
         public string Failure;
         public bool ExitedByDriver;
 
-        public GameScale Scale { get { return (GameScale)Game; } }
-
         private GameDriver(GameScale game, int frameLimit) : base(game) { m_frameLimit = frameLimit; }
 
         /// <summary>Builds the game as Program does, plays the script, and fails on a step not reached.</summary>

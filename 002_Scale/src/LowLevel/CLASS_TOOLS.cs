@@ -9,7 +9,7 @@ namespace LowLevel
     /// </summary>
     static class CLASS_TOOLS
     {
-        public static Random m_random = new Random();
+        public static Random m_random;
 
         public static void Ark_ToolsRandomInit()
         {
