@@ -207,6 +207,16 @@ namespace Scale.Tests
             return Do(() => SDL_JoystickSetVirtualButton(s_pad, (int)button, (byte)(down ? 1 : 0)));
         }
 
+        /// <summary>Sets several buttons in the same frame.</summary>
+        public GameDriver Hold(params (Pad button, bool down)[] buttons)
+        {
+            return Do(() =>
+            {
+                foreach ((Pad button, bool down) in buttons)
+                    SDL_JoystickSetVirtualButton(s_pad, (int)button, (byte)(down ? 1 : 0));
+            });
+        }
+
         /// <summary>
         /// With the magnifier: holds Back for scan mode, puts the scan cursor on the target cell,
         /// zooms in with A, walks the zoom map's corridor to its goal with Right and enters the
@@ -236,6 +246,8 @@ namespace Scale.Tests
                 .Press(Pad.A)
                 .Until("zoom map", () => Level.m_state == global::Scale.GAME.GAME_LEVEL_STATE.ZOOM)
                 .Hold(Pad.Back, false)
+                // The maps are corridors from START on the left: the square on the right is lit.
+                .Until("hint beside the cursor", () => ((LowLevel.CLASS_SPR[,])Field(Field(Level, "map"), "m_sprHelp"))[1, 2].m_sprRGBA.A > 0)
                 .PressUntil(Pad.Right, "goal reached", () => (bool)Field(Field(Level, "map"), "m_goalOn"))
                 .PressUntil(Pad.A, "enigma", () => Level.m_state == global::Scale.GAME.GAME_LEVEL_STATE.ENIGMA);
         }

@@ -130,6 +130,20 @@ namespace Scale.Tests
         }
 
         [Fact]
+        public void LadderClimbsAndDownTakesTheCatBackAtOnce()
+        {
+            Play(d => d.ToLevel0()
+                .PutCat(16, 7)
+                .Hold(Pad.Up, true)
+                .Until("climbing", () => d.Level.Player.Position.Y < d.Level.GetBounds(16, 7).Bottom - 88)
+                .Wait(10)
+                .Hold((Pad.Up, false), (Pad.Down, true))
+                .Wait(5)
+                .Do(() => Assert.True(d.Level.Player.Velocity.Y > 0, "still climbing up after Down"))
+                .Hold(Pad.Down, false));
+        }
+
+        [Fact]
         public void PauseAndQuitToTheTitle()
         {
             Play(d => d.ToLevel0()
@@ -232,7 +246,9 @@ namespace Scale.Tests
                 .Do(() => d.Level.Player.Reset(new Microsoft.Xna.Framework.Vector2(27 * 88 + 44, 5 * 88)))
                 .Until("bulldog hit", () => d.Enemies.Exists(e => e is GAME_Enemy_Enigma && e.m_enigma != -1))
                 .ScanZoomToEnigma(27, 8)
-                .Press(Pad.Up).Press(Pad.Down).Press(Pad.Left).Press(Pad.Right)
+                .Press(Pad.Up).Press(Pad.Down).Press(Pad.Left)
+                // The last button of the combination, and another in the same frame.
+                .Hold((Pad.Right, true), (Pad.A, true)).Wait(3).Hold((Pad.Right, false), (Pad.A, false))
                 .Until("bulldog beaten", () => d.Enemies.Exists(e => e is GAME_Enemy_Enigma && e.m_dead)), frameLimit: 12000);
         }
 

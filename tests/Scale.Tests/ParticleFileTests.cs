@@ -1,6 +1,7 @@
 using System;
 using System.Buffers.Binary;
 using System.IO;
+using System.Reflection;
 using LowLevel;
 using Xunit;
 
@@ -46,6 +47,26 @@ namespace Scale.Tests
             Assert.Equal(4, gen.m_genBoulNbMax);
             Assert.Equal(0x01020304u, (uint)gen.m_genFlg);
             Assert.Equal(0xA1B2, gen.m_genRndMaskOnce);
+        }
+
+        [Fact]
+        public void RepeatingSubEmitterInSlotZeroFires()
+        {
+            FieldInfo pool = typeof(CLASS_PARTICULE).GetField("m_partGeneratorClone", BindingFlags.NonPublic | BindingFlags.Static);
+            GameDriver.Play(d => d.Until("first frame", () => true)
+                .Do(() =>
+                {
+                    // Each particle of slot 1 starts a copy of slot 0 once, as chaining index 0 gives.
+                    CLASS_GEN emitter = CLASS_PARTICULE.m_partGenerator[1];
+                    emitter.m_genRecInterIdx = 0;
+                    emitter.m_genRecInter = CLASS_PARTICULE.m_partGenerator[0];
+                    emitter.m_genRecInterNb = 1;
+                    emitter.m_genRecInterFreq = 1;
+                    emitter.m_genRecInterMask = 1;
+                    CLASS_PARTICULE.Ark_PartStartGenerator(1);
+                })
+                .Until("slot 0 started", () => Array.Exists((CLASS_GEN[])pool.GetValue(null), g => g.m_genRef == CLASS_PARTICULE.m_partGenerator[0] && (g.m_genFlg & FLG_GEN.ACTIVE) != 0)),
+                frameLimit: 300);
         }
     }
 }

@@ -61,6 +61,17 @@ namespace Scale.Tests
         }
 
         [Fact]
+        public void UnreadableSaveIsReplacedByAFreshOne()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(m_saveFile));
+            File.WriteAllText(m_saveFile, "not a save");
+            LoadAsTitle();
+            Assert.True(CLASS_SAVE.m_initOk);
+            Assert.False(CLASS_SAVE.m_reset);
+            Assert.DoesNotContain(true, CLASS_SAVE.m_saveData.m_savLevels);
+        }
+
+        [Fact]
         public void UnwritableSaveSetsReset()
         {
             // A folder where the file should be: it can be neither read nor created.

@@ -514,7 +514,7 @@ namespace LowLevel{
 
 
 		//si ya une recurrence sur _generator
-		if (_generateur.m_genRecInterIdx > 0)
+		if (_generateur.m_genRecInterIdx >= 0)
 			m_boulRecInterNbCur = _generateur.m_genRecInterNb;
 
 		return(0);

@@ -114,13 +114,13 @@ namespace LowLevel
 
             // The quad covers a 1280x720 area regardless of the actual viewport size.
             m_vertices[0].Position = new Vector3(0, 720, 0);
-            m_vertices[0].Color.PackedValue = (UInt16)((int)m_fadeAlpha << 24);
+            m_vertices[0].Color.PackedValue = (UInt32)((int)m_fadeAlpha << 24);
             m_vertices[1].Position = new Vector3(0, 0, 0);
-            m_vertices[1].Color.PackedValue = (UInt16)((int)m_fadeAlpha << 24);
+            m_vertices[1].Color.PackedValue = (UInt32)((int)m_fadeAlpha << 24);
             m_vertices[2].Position = new Vector3(1280, 720, 0);
-            m_vertices[2].Color.PackedValue = (UInt16)((int)m_fadeAlpha << 24);
+            m_vertices[2].Color.PackedValue = (UInt32)((int)m_fadeAlpha << 24);
             m_vertices[3].Position = new Vector3(1280, 0, 0);
-            m_vertices[3].Color.PackedValue = (UInt16)((int)m_fadeAlpha << 24);
+            m_vertices[3].Color.PackedValue = (UInt32)((int)m_fadeAlpha << 24);
 
             m_sprFade.m_sprX = 640.0f;
             m_sprFade.m_sprY = 360.0f;
@@ -223,7 +223,7 @@ namespace LowLevel
 
         public override void Draw(GameTime gameTime)
         {
-            base.Update(gameTime);
+            base.Draw(gameTime);
         }
 
         /// <summary>

@@ -190,13 +190,15 @@ namespace LowLevel
             if (device == null || device.IsConnected == false)
                 return;
 
+            StorageContainer Store = null;
+            FileStream stream = null;
             try
             {
-                StorageContainer Store = device.OpenContainer(NOM);
+                Store = device.OpenContainer(NOM);
 
                 string filename = Path.Combine(Store.Path, NameFromPlayer(idx) + ".sav");
 
-                FileStream stream = File.Open(filename, FileMode.Create);
+                stream = File.Open(filename, FileMode.Create);
 
                 XmlSerializer serial = new XmlSerializer(typeof(CLASS_SAVEDATA));
                 serial.Serialize(stream, data);
@@ -206,6 +208,11 @@ namespace LowLevel
             }
             catch
             {
+                // A failed write still closes the file and the container.
+                if (stream != null)
+                    stream.Close();
+                if (Store != null && !Store.IsDisposed)
+                    Store.Dispose();
             }
         }
 
@@ -218,9 +225,11 @@ namespace LowLevel
                 return null;
 
             CLASS_SAVEDATA saveData;
+            StorageContainer Store = null;
+            FileStream stream = null;
             try
             {
-                StorageContainer Store = device.OpenContainer(NOM);
+                Store = device.OpenContainer(NOM);
                 string filename = Path.Combine(Store.Path, NameFromPlayer(idx) + ".sav");
 
                 if (File.Exists(filename) == false)
@@ -230,7 +239,7 @@ namespace LowLevel
                     return null;
                 }
 
-                FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read);
+                stream = File.Open(filename, FileMode.Open, FileAccess.Read);
 
                 XmlSerializer serial = new XmlSerializer(typeof(CLASS_SAVEDATA));
 
@@ -241,14 +250,19 @@ namespace LowLevel
             }
             catch
             {
+                // A failed read still closes the file and the container.
+                if (stream != null)
+                    stream.Close();
+                if (Store != null && !Store.IsDisposed)
+                    Store.Dispose();
                 saveData = null;
             }
             return saveData;
         }
 
         /// <summary>
-        /// Writes a default save only if no file exists yet. The container is disposed first,
-        /// because DoSaveGame opens its own.
+        /// Writes a default save only if no readable file exists yet: a missing or unreadable one is
+        /// replaced. The container is disposed first, because DoSaveGame opens its own.
         /// </summary>
         public static void DoCreate(StorageDevice device, PlayerIndex idx)
         {
@@ -260,7 +274,7 @@ namespace LowLevel
                 StorageContainer Store = device.OpenContainer(NOM);
                 string filename = Path.Combine(Store.Path, NameFromPlayer(idx) + ".sav");
 
-                if ( File.Exists(filename) == false)
+                if ( File.Exists(filename) == false || DoLoadGame(device, idx) == null)
                 {
                     FileStream stream = File.Create(filename);
                     stream.Close();

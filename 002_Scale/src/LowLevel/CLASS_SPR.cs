@@ -264,6 +264,10 @@ namespace LowLevel
 			m_sprAnmSpeed = _sprite.m_sprAnmSpeed;
 			m_sprAnmSpeedCur = _sprite.m_sprAnmSpeedCur;
 
+			m_sprVectX = _sprite.m_sprVectX;
+			m_sprVectY = _sprite.m_sprVectY;
+			m_sprSpeed = _sprite.m_sprSpeed;
+
 			m_sprOriginX = _sprite.m_sprOriginX;
 			m_sprOriginY = _sprite.m_sprOriginY;
 			m_sprOriginXOld = _sprite.m_sprOriginXOld;
@@ -278,6 +282,12 @@ namespace LowLevel
 			m_sprEftAlphaMin = _sprite.m_sprEftAlphaMin;
 			m_sprEftAlphaMax = _sprite.m_sprEftAlphaMax;
 
+			m_sprEftFadeOn = _sprite.m_sprEftFadeOn;
+			m_sprEftFadeInc = _sprite.m_sprEftFadeInc;
+			m_sprEftFadeAlphaCur = _sprite.m_sprEftFadeAlphaCur;
+			m_sprEftFadeAlphaMax = _sprite.m_sprEftFadeAlphaMax;
+			m_sprEftFadeTimerStart = _sprite.m_sprEftFadeTimerStart;
+
 			m_sprEftScrollOn = _sprite.m_sprEftScrollOn;
 			m_sprEftScrollXInc = _sprite.m_sprEftScrollXInc;
 			m_sprEftScrollYInc = _sprite.m_sprEftScrollYInc;
@@ -287,6 +297,7 @@ namespace LowLevel
 			m_sprEftMoveSinOn = _sprite.m_sprEftMoveSinOn;
 			m_sprEftMoveSinTimer = _sprite.m_sprEftMoveSinTimer;
 			m_sprEftMoveSinTimerInc = _sprite.m_sprEftMoveSinTimerInc;
+			m_sprEftMoveSinTimerMax = _sprite.m_sprEftMoveSinTimerMax;
 			m_sprEftMoveSinAmpX = _sprite.m_sprEftMoveSinAmpX;
 			m_sprEftMoveSinAmpY = _sprite.m_sprEftMoveSinAmpY;
 			m_sprEftMoveSinDecX = _sprite.m_sprEftMoveSinDecX;
@@ -364,11 +375,10 @@ namespace LowLevel
 
 		public void Ark_SprResetFlg(FLG_GPH _flg)
 		{
-			// The flag is subtracted only when at least one of its bits is already set. Passing a
-			// combined flag with only some bits set subtracts bits that were never there and
-			// corrupts the other flags.
+			// Clears the flag's bits; a combined flag with only some bits set leaves the other
+			// flags as they are.
 			if ((m_sprFlg & _flg) != 0)
-				m_sprFlg -= _flg;
+				m_sprFlg &= ~_flg;
 		}
 
 		public void Ark_SprSetAdditive(bool _additive)
@@ -406,7 +416,7 @@ namespace LowLevel
 		public void Ark_SprSetEffectFadeIn(int _duree, int _startTimer, int _alphaMax)
 		{
 			if (_duree > 0)
-				m_sprEftFadeInc = (int)(_alphaMax / _duree);
+				m_sprEftFadeInc = (float)_alphaMax / _duree;
 			else
 				m_sprEftFadeInc = _alphaMax;
 			m_sprEftFadeAlphaMax = _alphaMax;

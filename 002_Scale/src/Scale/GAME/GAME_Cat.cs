@@ -561,6 +561,8 @@ namespace Scale.GAME
                 }
                 else if (IsOnGround)
                     fact *= GroundDragFactor;
+                if (fact < 1)
+                    fact = 1;
             }
             else
                 fact = 1;
@@ -780,6 +782,7 @@ namespace Scale.GAME
 
             // Reset flags that will be set by the gamepad or keyboard.
             movement = 0.0f;
+            climb = 0.0f;
             isJumping = false;
             isRunning = false;
             isDown = false;

@@ -751,7 +751,7 @@ namespace Scale.GAME {
                 break;
             // カウントダウン
             case GANG_TYPE.COMBINATION:
-                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.LLEFT] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1) {
+                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.LLEFT] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1 && m_combinationPos < m_combinaison.Length) {
                     if (m_combinaison[m_combinationPos] == GAMEPAD_BUTTON.LLEFT) {
                         m_sprButtons[m_combinationPos].m_sprRGBAHexa = 0x333333FF;
                         m_combinationPos++;
@@ -762,7 +762,7 @@ namespace Scale.GAME {
                     }
                 }
 
-                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.LRIGHT] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1 ) {
+                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.LRIGHT] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1 && m_combinationPos < m_combinaison.Length) {
                     if (m_combinaison[m_combinationPos] == GAMEPAD_BUTTON.LRIGHT) {
                         m_sprButtons[m_combinationPos].m_sprRGBAHexa = 0x333333FF;
                         m_combinationPos++;
@@ -773,7 +773,7 @@ namespace Scale.GAME {
                     }
                 }
 
-                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.LUP] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1) {
+                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.LUP] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1 && m_combinationPos < m_combinaison.Length) {
                     if (m_combinaison[m_combinationPos] == GAMEPAD_BUTTON.LUP) {
                         m_sprButtons[m_combinationPos].m_sprRGBAHexa = 0x333333FF;
                         m_combinationPos++;
@@ -784,7 +784,7 @@ namespace Scale.GAME {
                     }
                 }
 
-                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.LDOWN] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1) {
+                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.LDOWN] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1 && m_combinationPos < m_combinaison.Length) {
                     if (m_combinaison[m_combinationPos] == GAMEPAD_BUTTON.LDOWN) {
                         m_sprButtons[m_combinationPos].m_sprRGBAHexa = 0x333333FF;
                         m_combinationPos++;
@@ -795,7 +795,7 @@ namespace Scale.GAME {
                     }
                 }
 
-                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.A] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1) {
+                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.A] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1 && m_combinationPos < m_combinaison.Length) {
                     if (m_combinaison[m_combinationPos] == GAMEPAD_BUTTON.A) {
                         m_sprButtons[m_combinationPos].m_sprRGBAHexa = 0x333333FF;
                         m_combinationPos++;
@@ -806,7 +806,7 @@ namespace Scale.GAME {
                     }
                 }
 
-                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.B] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1) {
+                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.B] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1 && m_combinationPos < m_combinaison.Length) {
                     if (m_combinaison[m_combinationPos] == GAMEPAD_BUTTON.B) {
                         m_sprButtons[m_combinationPos].m_sprRGBAHexa = 0x333333FF;
                         m_combinationPos++;
@@ -817,7 +817,7 @@ namespace Scale.GAME {
                     }
                 }
 
-                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.X] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1) {
+                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.X] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1 && m_combinationPos < m_combinaison.Length) {
                     if (m_combinaison[m_combinationPos] == GAMEPAD_BUTTON.X) {
                         m_sprButtons[m_combinationPos].m_sprRGBAHexa = 0x333333FF;
                         m_combinationPos++;
@@ -828,7 +828,7 @@ namespace Scale.GAME {
                     }
                 }
 
-                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.Y] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1) {
+                if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.Y] & GAMEPAD_STATE.PRESSED) != 0 && m_combinationPos != -1 && m_combinationPos < m_combinaison.Length) {
                     if (m_combinaison[m_combinationPos] == GAMEPAD_BUTTON.Y) {
                         m_sprButtons[m_combinationPos].m_sprRGBAHexa = 0x333333FF;
                         m_combinationPos++;

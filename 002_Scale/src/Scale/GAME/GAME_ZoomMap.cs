@@ -1328,7 +1328,13 @@ namespace Scale.GAME
             }
 
             // HELP
-            m_sprHelp[1, 1].Ark_SprDisplayToZSort();
+            for (short i = 0; i < 3; i++)
+            {
+                for (short j = 0; j < 3; j++)
+                {
+                    m_sprHelp[i, j].Ark_SprDisplayToZSort();
+                }
+            }
             for (short i = 0; i < m_sprCursorArrows.Length; i++)
             {
                 m_sprCursorArrows[i].Ark_SprDisplayToZSort();
