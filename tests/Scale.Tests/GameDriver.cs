@@ -204,7 +204,7 @@ namespace Scale.Tests
 
         public GameDriver Hold(Pad button, bool down)
         {
-            return Do(() => SDL_JoystickSetVirtualButton(s_pad, (int)button, (byte)(down ? 1 : 0)));
+            return Hold((button, down));
         }
 
         /// <summary>Sets several buttons in the same frame.</summary>
