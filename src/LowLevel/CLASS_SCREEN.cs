@@ -5,7 +5,7 @@ namespace LowLevel
     /// </summary>
     static class CLASS_SCREEN
     {
-        public const float SCQl_VIEWX = 1280;
-        public const float SCQl_VIEWY = 720;
+        public const int VIEW_WIDTH = 1280;
+        public const int VIEW_HEIGHT = 720;
     }
 }

@@ -86,55 +86,55 @@ namespace Scale.GAME {
         public static void Initialisation(ContentManager _content, SpriteBatch _spriteBatch, Level _level) {
             // 背景之图档
             m_sprBackground = new CLASS_SPR("GAME/Enigma/GAME_Enigma_Bg", _content, _spriteBatch);
-            m_sprBackground.Ark_SprRecalcAnim((int)CLASS_SCREEN.SCQl_VIEWX, (int)CLASS_SCREEN.SCQl_VIEWY);
-            m_sprBackground.m_sprX = CLASS_SCREEN.SCQl_VIEWX / 2;
-            m_sprBackground.m_sprY = CLASS_SCREEN.SCQl_VIEWY / 2;
+            m_sprBackground.Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprBackground.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprBackground.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprBackground.m_sprZ = Z_BACKGROUND;
 
             //
             m_sprPixelSwitch = new CLASS_SPR("GAME/Enigma/GAME_Enigma_Switch", _content, _spriteBatch);
-            m_sprPixelSwitch.m_sprX = CLASS_SCREEN.SCQl_VIEWX / 2;
-            m_sprPixelSwitch.m_sprY = CLASS_SCREEN.SCQl_VIEWY / 2;
+            m_sprPixelSwitch.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprPixelSwitch.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprPixelSwitch.m_sprZ = Z_ENIGMA;
             m_sprPixelSwitch.Ark_SprResetFlg(FLG_GPH.AUTOPLAY);
 
             m_sprPixelCut = new CLASS_SPR("GAME/Enigma/GAME_Enigma_Cut", _content, _spriteBatch);
-            m_sprPixelCut.Ark_SprRecalcAnim((int)CLASS_SCREEN.SCQl_VIEWX, (int)CLASS_SCREEN.SCQl_VIEWY);
-            m_sprPixelCut.m_sprX = CLASS_SCREEN.SCQl_VIEWX / 2;
-            m_sprPixelCut.m_sprY = CLASS_SCREEN.SCQl_VIEWY / 2;
+            m_sprPixelCut.Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprPixelCut.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprPixelCut.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprPixelCut.m_sprZ = Z_BACKGROUND;
             m_sprPixelCut.Ark_SprResetFlg(FLG_GPH.AUTOPLAY);
 
             m_sprPixelRockhead = new CLASS_SPR("GAME/Enigma/GAME_Enigma_Rockhead", _content, _spriteBatch);
-            m_sprPixelRockhead.m_sprX = CLASS_SCREEN.SCQl_VIEWX / 2;
-            m_sprPixelRockhead.m_sprY = CLASS_SCREEN.SCQl_VIEWY / 2;
+            m_sprPixelRockhead.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprPixelRockhead.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprPixelRockhead.m_sprZ = Z_ENIGMA;
 
             //
             m_sprPixelMushroom = new CLASS_SPR("GAME/Enigma/GAME_Enigma_Mushroom", _content, _spriteBatch);
-            m_sprPixelMushroom.m_sprX = CLASS_SCREEN.SCQl_VIEWX / 2;
-            m_sprPixelMushroom.m_sprY = CLASS_SCREEN.SCQl_VIEWY / 2;
+            m_sprPixelMushroom.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprPixelMushroom.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprPixelMushroom.m_sprZ = Z_ENIGMA;
             m_sprPixelMushroom.m_sprAnmSpeed = 4;
 
             //
             m_sprPixelSnow = new CLASS_SPR("GAME/Enigma/GAME_Enigma_SnowMatic", _content, _spriteBatch);
-            m_sprPixelSnow.m_sprX = CLASS_SCREEN.SCQl_VIEWX / 2;
-            m_sprPixelSnow.m_sprY = CLASS_SCREEN.SCQl_VIEWY / 2;
+            m_sprPixelSnow.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprPixelSnow.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprPixelSnow.m_sprZ = Z_ENIGMA;
 
             //
             m_sprPixelLight = new CLASS_SPR("GAME/Enigma/GAME_Enigma_Light", _content, _spriteBatch);
-            m_sprPixelLight.m_sprX = CLASS_SCREEN.SCQl_VIEWX / 2;
-            m_sprPixelLight.m_sprY = CLASS_SCREEN.SCQl_VIEWY / 2;
+            m_sprPixelLight.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprPixelLight.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprPixelLight.m_sprZ = Z_ENIGMA;
             m_sprPixelLight.m_sprAnmSpeed = 3;
             m_sprPixelLight.Ark_SprResetFlg(FLG_GPH.AUTOPLAY);
 
 
             m_sprPixelTreasure = new CLASS_SPR("GAME/Enigma/GAME_Enigma_Treasure", _content, _spriteBatch);
-            m_sprPixelTreasure.m_sprX = CLASS_SCREEN.SCQl_VIEWX / 2;
-            m_sprPixelTreasure.m_sprY = CLASS_SCREEN.SCQl_VIEWY / 2;
+            m_sprPixelTreasure.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprPixelTreasure.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprPixelTreasure.m_sprZ = Z_ENIGMA;
 
             m_sprPixelRelic = new CLASS_SPR[6, 3];
@@ -160,21 +160,21 @@ namespace Scale.GAME {
 
             for (int i = 0; i < m_sprPixelRelic.GetLength(0); i++) {
                 for (int j = 0; j < m_sprPixelRelic.GetLength(1); j++) {
-                    m_sprPixelRelic[i,j].m_sprX = CLASS_SCREEN.SCQl_VIEWX / 2;
-                    m_sprPixelRelic[i, j].m_sprY = CLASS_SCREEN.SCQl_VIEWY / 2;
+                    m_sprPixelRelic[i,j].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+                    m_sprPixelRelic[i, j].m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
                     m_sprPixelRelic[i, j].m_sprZ = Z_ENIGMA;
                 }
             }
 
 
             m_sprPixelCombination1 = new CLASS_SPR("GAME/Enigma/GAME_Enigma_QTE", _content, _spriteBatch);
-            m_sprPixelCombination1.m_sprX = CLASS_SCREEN.SCQl_VIEWX / 2;
-            m_sprPixelCombination1.m_sprY = CLASS_SCREEN.SCQl_VIEWY / 2;
+            m_sprPixelCombination1.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprPixelCombination1.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprPixelCombination1.m_sprZ = Z_ENIGMA;
 
             m_sprPixelCombination2 = new CLASS_SPR("GAME/Enigma/GAME_Enigma_QTE_big", _content, _spriteBatch);
-            m_sprPixelCombination2.m_sprX = CLASS_SCREEN.SCQl_VIEWX / 2;
-            m_sprPixelCombination2.m_sprY = CLASS_SCREEN.SCQl_VIEWY / 2;
+            m_sprPixelCombination2.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprPixelCombination2.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprPixelCombination2.m_sprZ = Z_ENIGMA;
                         
             m_sprNbCursor = new CLASS_SPR("GAME/Enigma/GAME_Enigma_Number_cursor", _content, _spriteBatch);
@@ -204,8 +204,8 @@ namespace Scale.GAME {
             m_sprButtonA.m_sprY = 100;
             m_sprButtonA.m_sprZ = Z_INTERFACE;
             m_sprButtonB     = new CLASS_SPR("GAME/Enigma/GAME_Enigma_B_button",     _content, _spriteBatch);
-            m_sprButtonB.m_sprX = CLASS_SCREEN.SCQl_VIEWX - 200;
-            m_sprButtonB.m_sprY = CLASS_SCREEN.SCQl_VIEWY - 100;
+            m_sprButtonB.m_sprX = CLASS_SCREEN.VIEW_WIDTH - 200;
+            m_sprButtonB.m_sprY = CLASS_SCREEN.VIEW_HEIGHT - 100;
             m_sprButtonB.m_sprZ = Z_INTERFACE;
             m_sprButtonX     = new CLASS_SPR("GAME/Enigma/GAME_Enigma_X_button",     _content, _spriteBatch);
             m_sprButtonY     = new CLASS_SPR("GAME/Enigma/GAME_Enigma_Y_button",     _content, _spriteBatch);
@@ -281,7 +281,7 @@ namespace Scale.GAME {
 
                 for (short i = 0; i < 2; i++) {
                     m_sprNbFiguresTab[i].m_sprX = 587 + i * 106;
-                    m_sprNbFiguresTab[i].m_sprY = CLASS_SCREEN.SCQl_VIEWY / 2;
+                    m_sprNbFiguresTab[i].m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
 
                     m_sprNbArrowsTab[i, 0].m_sprX = m_sprNbFiguresTab[i].m_sprX;
                     m_sprNbArrowsTab[i, 0].m_sprY = m_sprNbFiguresTab[i].m_sprY - 72;
@@ -361,18 +361,18 @@ namespace Scale.GAME {
                     if (_combinaison.Length <= combi2Threshold) {
                         m_sprPixelCombination = m_sprPixelCombination1;
 
-                        m_sprButtons[i].m_sprX = CLASS_SCREEN.SCQl_VIEWX / 2 + 4 - ((((float)_combinaison.Length - 1) / 2) - i) * 96;
+                        m_sprButtons[i].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2 + 4 - ((((float)_combinaison.Length - 1) / 2) - i) * 96;
                         m_sprButtons[i].m_sprY = 495;
                     }
                     else {
                         m_sprPixelCombination = m_sprPixelCombination2;
 
                         if (i < combi2Threshold) {
-                            m_sprButtons[i].m_sprX = CLASS_SCREEN.SCQl_VIEWX / 2 + 4 - ((((float)combi2Threshold - 1) / 2) - i) * 96;
+                            m_sprButtons[i].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2 + 4 - ((((float)combi2Threshold - 1) / 2) - i) * 96;
                             m_sprButtons[i].m_sprY = 428;
                         }
                         else {
-                            m_sprButtons[i].m_sprX = CLASS_SCREEN.SCQl_VIEWX / 2 + 4 - ((((float)_combinaison.Length - combi2Threshold - 1) / 2) - (i - combi2Threshold)) * 96;
+                            m_sprButtons[i].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2 + 4 - ((((float)_combinaison.Length - combi2Threshold - 1) / 2) - (i - combi2Threshold)) * 96;
                             m_sprButtons[i].m_sprY = 540;
                         }
                     }
