@@ -113,17 +113,17 @@ namespace LowLevel
             m_vertexDeclaration = VertexPositionColor.VertexDeclaration;
 
             // The quad covers a 1280x720 area regardless of the actual viewport size.
-            m_vertices[0].Position = new Vector3(0, 720, 0);
+            m_vertices[0].Position = new Vector3(0, CLASS_SCREEN.VIEW_HEIGHT, 0);
             m_vertices[0].Color.PackedValue = (UInt32)((int)m_fadeAlpha << 24);
             m_vertices[1].Position = new Vector3(0, 0, 0);
             m_vertices[1].Color.PackedValue = (UInt32)((int)m_fadeAlpha << 24);
-            m_vertices[2].Position = new Vector3(1280, 720, 0);
+            m_vertices[2].Position = new Vector3(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT, 0);
             m_vertices[2].Color.PackedValue = (UInt32)((int)m_fadeAlpha << 24);
-            m_vertices[3].Position = new Vector3(1280, 0, 0);
+            m_vertices[3].Position = new Vector3(CLASS_SCREEN.VIEW_WIDTH, 0, 0);
             m_vertices[3].Color.PackedValue = (UInt32)((int)m_fadeAlpha << 24);
 
-            m_sprFade.m_sprX = 640.0f;
-            m_sprFade.m_sprY = 360.0f;
+            m_sprFade.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprFade.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprFade.m_sprZ = 0.0f;
             // Centered at (640, 360) and scaled 80 by 45, the sprite is stretched to cover the
             // 1280x720 screen.

@@ -715,8 +715,8 @@ namespace LowLevel
 			{
 				// Culling is done against a fixed 1280x720 screen, padded by one scaled frame on
 				// each side. It does not account for the origin or rotation.
-				if ((vectPos.X < (-m_sprFrmWidth * vectScale.X)) || (vectPos.X > (1280.0f + (m_sprFrmWidth * vectScale.X))) ||
-					(vectPos.Y < (-m_sprFrmHeight * vectScale.Y)) || (vectPos.Y > (720.0f + (m_sprFrmHeight * vectScale.Y))))
+				if ((vectPos.X < (-m_sprFrmWidth * vectScale.X)) || (vectPos.X > (CLASS_SCREEN.VIEW_WIDTH + (m_sprFrmWidth * vectScale.X))) ||
+					(vectPos.Y < (-m_sprFrmHeight * vectScale.Y)) || (vectPos.Y > (CLASS_SCREEN.VIEW_HEIGHT + (m_sprFrmHeight * vectScale.Y))))
 					return;
 			}
 

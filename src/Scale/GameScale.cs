@@ -120,8 +120,8 @@ namespace Scale
         {
 			// Window size must be applied before the SpriteBatch and the modules that use it are
 			// created.
-			m_graphics.PreferredBackBufferWidth = 1280;
-			m_graphics.PreferredBackBufferHeight = 720;
+			m_graphics.PreferredBackBufferWidth = CLASS_SCREEN.VIEW_WIDTH;
+			m_graphics.PreferredBackBufferHeight = CLASS_SCREEN.VIEW_HEIGHT;
 			m_graphics.IsFullScreen = false;
 			m_graphics.ApplyChanges();
 

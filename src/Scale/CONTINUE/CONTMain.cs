@@ -47,9 +47,9 @@ namespace Scale.CONTINUE
             m_content = new ContentManager(Game.Services, "Content");
 
             m_sprBackground = new CLASS_SPR("CONT/CONT_Bg", m_content, ((GameScale)Game).m_spriteBatch);
-            m_sprBackground.Ark_SprRecalcAnim(1280, 720);
-            m_sprBackground.m_sprX = 640;
-            m_sprBackground.m_sprY = 360;
+            m_sprBackground.Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprBackground.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprBackground.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprBackground.m_sprZ = Z_BG;
             m_sprBackground.m_sprCameraOn = false;
 

@@ -34,9 +34,9 @@ namespace Scale.CREDITS
             m_sprCredits = new CLASS_SPR("CREDITS/CREDITS_Bg",m_content, ((GameScale)Game).m_spriteBatch);
             // The background covers the whole 1280x720 screen; placing its position at 640,360
             // centres it, and with the camera off it stays fixed.
-            m_sprCredits.Ark_SprRecalcAnim(1280,720);
-            m_sprCredits.m_sprX = 640f;
-            m_sprCredits.m_sprY = 360f;
+            m_sprCredits.Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprCredits.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprCredits.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             // Depth 1000 keeps the background behind anything queued at a lower depth.
             m_sprCredits.m_sprZ = Z_BG;
             m_sprCredits.m_sprCameraOn = false;

@@ -43,9 +43,9 @@ namespace Scale.END
                     m_sprEnd = new CLASS_SPR("END/END_Bg2", m_content, ((GameScale)Game).m_spriteBatch);
                     break;
             }
-            m_sprEnd.Ark_SprRecalcAnim(1280, 720);
-            m_sprEnd.m_sprX = 640;
-            m_sprEnd.m_sprY = 360;
+            m_sprEnd.Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprEnd.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprEnd.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprEnd.m_sprZ = Z_BG;
             m_sprEnd.m_sprCameraOn = false;
 

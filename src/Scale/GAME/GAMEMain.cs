@@ -175,9 +175,9 @@ namespace Scale.GAME
 
 			// Charge la slide d'intro
 			m_sprIntro = new CLASS_SPR("GAME/Backgrounds/GAME_BG_intro_lvl_" + m_levelIndex, m_content, ((GameScale)Game).m_spriteBatch);
-			m_sprIntro.Ark_SprRecalcAnim(1280, 720);
-			m_sprIntro.m_sprX = 640.0f;
-			m_sprIntro.m_sprY = 360.0f;
+			m_sprIntro.Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+			m_sprIntro.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+			m_sprIntro.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
 			m_sprIntro.m_sprZ = 3.0f;
 			m_sprIntro.m_sprCameraOn = false;
 			// Intro time in frames: Update starts the fade-out at 31 and starts the level music at
@@ -210,9 +210,9 @@ namespace Scale.GAME
 			
 			// Loaded into the level's content, so it is released with the level.
 			m_sprPause = new CLASS_SPR("GAME/Interface/GAME_It_Pause", m_level.Content, ((GameScale)Game).m_spriteBatch);
-			m_sprPause.Ark_SprRecalcAnim(1280, 720);
-			m_sprPause.m_sprX = 640.0f;
-			m_sprPause.m_sprY = 360.0f;
+			m_sprPause.Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+			m_sprPause.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+			m_sprPause.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
 			m_sprPause.m_sprZ = Z_PAUSE;
 			m_sprPause.m_sprRGBA.A = 0;
 			m_sprPause.m_sprCameraOn = false;

@@ -362,8 +362,8 @@ namespace Scale.GAME
                     }
                     // One square pitch apart, matching the map grid spacing. The block is drawn in
                     // screen space (camera off), so the map scrolls under a fixed cursor.
-                    m_sprHelp[i, j].m_sprX = 640 + (j - 1) * (m_sprites[1].m_sprFrmWidth * (8 / 7f));
-                    m_sprHelp[i, j].m_sprY = 360 + (i - 1) * (m_sprites[1].m_sprFrmHeight * (8 / 7f));
+                    m_sprHelp[i, j].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2 + (j - 1) * (m_sprites[1].m_sprFrmWidth * (8 / 7f));
+                    m_sprHelp[i, j].m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2 + (i - 1) * (m_sprites[1].m_sprFrmHeight * (8 / 7f));
                     m_sprHelp[i, j].m_sprZ = Z_PIXELS_HELP;
                     m_sprHelp[i, j].m_sprCameraOn = false;
                 }
@@ -393,8 +393,8 @@ namespace Scale.GAME
 
             // GOAL
             m_sprGoalExclamation = new CLASS_SPR("GAME/Zoom/GAME_Zoom_Goal_exclamation", _content, _spriteBatch);
-            m_sprGoalExclamation.m_sprX = 640;
-            m_sprGoalExclamation.m_sprY = 360;
+            m_sprGoalExclamation.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprGoalExclamation.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprGoalExclamation.m_sprZ = Z_PIXEL_GOAL_HABILLAGE;
             m_sprGoalExclamation.m_sprAnmSpeed = 4;
             // Loops on the last frame, so the exclamation holds its final pose once played.
@@ -402,8 +402,8 @@ namespace Scale.GAME
             m_sprGoalExclamation.m_sprCameraOn = false;
 
             m_sprGoalA = new CLASS_SPR("GAME/Zoom/GAME_Zoom_Goal_A", _content, _spriteBatch);
-            m_sprGoalA.m_sprX = 640;
-            m_sprGoalA.m_sprY = 360;
+            m_sprGoalA.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprGoalA.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprGoalA.m_sprZ = Z_PIXEL_GOAL_HABILLAGE;
             // Starts fully transparent. It becomes visible only through the fade-in started in
             // GAZM_ProcessGoalCase.
@@ -412,9 +412,9 @@ namespace Scale.GAME
 
             // HALO
             m_sprHalo = new CLASS_SPR("GAME/Zoom/GAME_Zoom_shade", _content, _spriteBatch);
-            m_sprHalo.Ark_SprRecalcAnim(1280, 720);
-            m_sprHalo.m_sprX = 640;
-            m_sprHalo.m_sprY = 360;
+            m_sprHalo.Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprHalo.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprHalo.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprHalo.m_sprZ = Z_HALO_NOIR;
             m_sprHalo.m_sprCameraOn = false;
 
@@ -473,9 +473,9 @@ namespace Scale.GAME
                 m_sprMiniMarqueur.m_sprZ = Z_INTERFACE - 1;
                 m_sprMiniMarqueur.m_sprCameraOn = false;
                 m_sprMiniBordure = new CLASS_SPR("GAME/Zoom/GAME_Zoom_Mini_bordure", _content, _spriteBatch);
-                m_sprMiniBordure.Ark_SprRecalcAnim(1280, 720);
-                m_sprMiniBordure.m_sprX = 640;
-                m_sprMiniBordure.m_sprY = 360;
+                m_sprMiniBordure.Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+                m_sprMiniBordure.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+                m_sprMiniBordure.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
                 m_sprMiniBordure.m_sprZ = Z_INTERFACE - 2;
                 m_sprMiniBordure.m_sprCameraOn = false;
             }
@@ -750,7 +750,7 @@ namespace Scale.GAME
                 // ONLY IF DIFFERENTIAL X = 0
                 if (cursor.X == 0)
                 {
-                    m_sprGPS.m_sprX = 640;
+                    m_sprGPS.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
                     // DOWN
                     if (cursor.Y > 0)
                     {
@@ -767,7 +767,7 @@ namespace Scale.GAME
                 // ONLY IF DIFFERENTIAL Y = 0
                 else if (cursor.Y == 0)
                 {
-                    m_sprGPS.m_sprY = 360;
+                    m_sprGPS.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
                     // RIGHT
                     if (cursor.X > 0)
                     {
@@ -795,11 +795,11 @@ namespace Scale.GAME
                             // The product and the division are integers, so the result is cut down
                             // before it is added. For example, offset (4,3) gives 240*3/4 = 180,
                             // so Y = 540. Offset (7,2) gives 480/7 = 68.
-                            m_sprGPS.m_sprY = 360f + ((minXY - minX) / 2) * Math.Abs(cursor.Y) / Math.Abs(cursor.X);
+                            m_sprGPS.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2 + ((minXY - minX) / 2) * Math.Abs(cursor.Y) / Math.Abs(cursor.X);
                         }
                         else if (cursor.Y < 0)
                         {
-                            m_sprGPS.m_sprY = 360f - ((minXY - minX) / 2) * Math.Abs(cursor.Y) / Math.Abs(cursor.X);
+                            m_sprGPS.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2 - ((minXY - minX) / 2) * Math.Abs(cursor.Y) / Math.Abs(cursor.X);
                         }
                     }
                     // IF X < 0
@@ -809,11 +809,11 @@ namespace Scale.GAME
                         m_sprGPS.m_sprFrmCur = 1;
                         if (cursor.Y > 0)
                         {
-                            m_sprGPS.m_sprY = 360f + ((minXY - minX) / 2) * Math.Abs(cursor.Y) / Math.Abs(cursor.X);
+                            m_sprGPS.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2 + ((minXY - minX) / 2) * Math.Abs(cursor.Y) / Math.Abs(cursor.X);
                         }
                         else if (cursor.Y < 0)
                         {
-                            m_sprGPS.m_sprY = 360f - ((minXY - minX) / 2) * Math.Abs(cursor.Y) / Math.Abs(cursor.X);
+                            m_sprGPS.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2 - ((minXY - minX) / 2) * Math.Abs(cursor.Y) / Math.Abs(cursor.X);
                         }
                     }
                 }
@@ -830,11 +830,11 @@ namespace Scale.GAME
                         {
                             // Same rule across X. For example, offset (1,4) gives 240*1/4 = 60, so
                             // X = 700.
-                            m_sprGPS.m_sprX = 640f + ((maxXY - maxX) / 2) * Math.Abs(cursor.X) / Math.Abs(cursor.Y);
+                            m_sprGPS.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2 + ((maxXY - maxX) / 2) * Math.Abs(cursor.X) / Math.Abs(cursor.Y);
                         }
                         else if (cursor.X < 0)
                         {
-                            m_sprGPS.m_sprX = 640f - ((maxXY - maxX) / 2) * Math.Abs(cursor.X) / Math.Abs(cursor.Y);
+                            m_sprGPS.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2 - ((maxXY - maxX) / 2) * Math.Abs(cursor.X) / Math.Abs(cursor.Y);
                         }
                     }
                     // IF Y < 0
@@ -844,11 +844,11 @@ namespace Scale.GAME
                         m_sprGPS.m_sprFrmCur = 2;
                         if (cursor.X > 0)
                         {
-                            m_sprGPS.m_sprX = 640f + ((maxXY - maxX) / 2) * Math.Abs(cursor.X) / Math.Abs(cursor.Y);
+                            m_sprGPS.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2 + ((maxXY - maxX) / 2) * Math.Abs(cursor.X) / Math.Abs(cursor.Y);
                         }
                         else if (cursor.X < 0)
                         {
-                            m_sprGPS.m_sprX = 640f - ((maxXY - maxX) / 2) * Math.Abs(cursor.X) / Math.Abs(cursor.Y);
+                            m_sprGPS.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2 - ((maxXY - maxX) / 2) * Math.Abs(cursor.X) / Math.Abs(cursor.Y);
                         }
                     }
                 }

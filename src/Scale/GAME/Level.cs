@@ -581,7 +581,7 @@ namespace Scale.GAME
 
          // Degrade.
          m_sprBackgrounds[0] = new CLASS_SPR ("GAME/Backgrounds/GAME_BG_degrade", Content, m_spriteBatch);
-         m_sprBackgrounds[0].Ark_SprRecalcAnim(16, 720);
+         m_sprBackgrounds[0].Ark_SprRecalcAnim(16, CLASS_SCREEN.VIEW_HEIGHT);
          m_sprBackgrounds[0].m_sprTexMirror = true;
          m_sprBackgrounds[0].m_sprClamp = false; 
          m_sprBackgrounds[0].m_sprFrmWidth = Width * GAME_Tile.GATI_SIZE.X + 60; 
@@ -597,7 +597,7 @@ namespace Scale.GAME
          
          m_sprBackgrounds[0].m_sprFrmHeight *= m_sprBackgrounds[0].m_texHeight;
          m_sprBackgrounds[0].m_sprX = m_sprBackgrounds[0].m_texWidth / 2 - Z_INTERFACE;
-         m_sprBackgrounds[0].m_sprY = 360f;
+         m_sprBackgrounds[0].m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
          // Raises the gradient by its excess over the level height. With the example above, y =
          // 360 - (2160 - 1000) = -800.
          m_sprBackgrounds[0].m_sprY -= (m_sprBackgrounds[0].m_sprFrmHeight - Height * GAME_Tile.GATI_SIZE.Y);
@@ -808,7 +808,7 @@ namespace Scale.GAME
          m_sprItWin = new CLASS_SPR[2];
          m_sprItWin[0] = new CLASS_SPR("GAME/Interface/GAME_It_Win_1", Content, m_spriteBatch);
          m_sprItWin[0].Ark_SprRecalcAnim(858, 200);
-         m_sprItWin[0].m_sprX = 640f;
+         m_sprItWin[0].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
          m_sprItWin[0].m_sprY = 260f;
          m_sprItWin[0].m_sprZ = Z_INTERFACE_WIN_LOSE;
          m_sprItWin[0].m_sprCameraOn = false;
@@ -819,7 +819,7 @@ namespace Scale.GAME
          m_sprItWin[0].m_sprEftFadeOn = true;
          m_sprItWin[1] = new CLASS_SPR("GAME/Interface/GAME_It_Win_2", Content, m_spriteBatch);
          m_sprItWin[1].Ark_SprRecalcAnim(566, 102);
-         m_sprItWin[1].m_sprX = 640f;
+         m_sprItWin[1].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
          m_sprItWin[1].m_sprY = 460f;
          m_sprItWin[1].m_sprZ = Z_INTERFACE_WIN_LOSE;
          m_sprItWin[1].m_sprCameraOn = false;
@@ -831,7 +831,7 @@ namespace Scale.GAME
          m_sprItLose = new CLASS_SPR[2];
          m_sprItLose[0] = new CLASS_SPR("GAME/Interface/GAME_It_Lose_1", Content, m_spriteBatch);
          m_sprItLose[0].Ark_SprRecalcAnim(796, 200);
-         m_sprItLose[0].m_sprX = 640f;
+         m_sprItLose[0].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
          m_sprItLose[0].m_sprY = 260f;
          m_sprItLose[0].m_sprZ = Z_INTERFACE_WIN_LOSE;
          m_sprItLose[0].m_sprCameraOn = false;
@@ -840,7 +840,7 @@ namespace Scale.GAME
          m_sprItLose[0].m_sprEftFadeOn = true;
          m_sprItLose[1] = new CLASS_SPR("GAME/Interface/GAME_It_Lose_2", Content, m_spriteBatch);
          m_sprItLose[1].Ark_SprRecalcAnim(566, 102);
-         m_sprItLose[1].m_sprX = 640f;
+         m_sprItLose[1].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
          m_sprItLose[1].m_sprY = 460f;
          m_sprItLose[1].m_sprZ = Z_INTERFACE_WIN_LOSE;
          m_sprItLose[1].m_sprCameraOn = false;
@@ -851,7 +851,7 @@ namespace Scale.GAME
          // Textbox.
          m_sprTextBox = new CLASS_SPR("GAME/Interface/GAME_It_TextBox", Content, m_spriteBatch);
          m_sprTextBox.Ark_SprRecalcAnim(750, 344);
-         m_sprTextBox.m_sprX = 640f;
+         m_sprTextBox.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
          m_sprTextBox.m_sprY = 250f;
          m_sprTextBox.m_sprZ = Z_TEXTBOX;
          m_sprTextBox.m_sprCameraOn = false;
@@ -863,8 +863,8 @@ namespace Scale.GAME
 
          // Light.
          m_sprMaskLumiere = new CLASS_SPR ("GAME/Interface/GAME_It_Mask_Lumiere", Content, m_spriteBatch);
-         m_sprMaskLumiere.m_sprX = 640f;
-         m_sprMaskLumiere.m_sprY = 360f;
+         m_sprMaskLumiere.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+         m_sprMaskLumiere.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
          m_sprMaskLumiere.m_sprZ = Z_LUMIERE;
          m_sprMaskLumiere.m_sprRGBA.A = 0;
          m_sprMaskLumiere.m_sprCameraOn = false;
@@ -887,9 +887,9 @@ namespace Scale.GAME
          m_sprCursor.m_sprZ = 50f;
 
          m_sprZoomEffect = new CLASS_SPR("GAME/Scan/GAME_Sc_Blur_zoom", Content, m_spriteBatch);
-         m_sprZoomEffect.Ark_SprRecalcAnim(1280, 720);
-         m_sprZoomEffect.m_sprX = 640f;
-         m_sprZoomEffect.m_sprY = 360f;
+         m_sprZoomEffect.Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+         m_sprZoomEffect.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+         m_sprZoomEffect.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
          m_sprZoomEffect.m_sprZ = 45f;
          m_sprZoomEffect.m_sprRGBA.A = 170;
          m_sprZoomEffect.m_sprAnmSpeed = 2f;
@@ -912,8 +912,8 @@ namespace Scale.GAME
 
          // Quad black.
          m_sprQuadNoir = new CLASS_SPR("QuadNoir", Content, m_spriteBatch);
-         m_sprQuadNoir.m_sprX = 640f;
-         m_sprQuadNoir.m_sprY = 360f;
+         m_sprQuadNoir.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+         m_sprQuadNoir.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
          m_sprQuadNoir.m_sprZ = Z_QUAD_SCAN;
          m_sprQuadNoir.m_sprScaleX = 80f;
          m_sprQuadNoir.m_sprScaleY = 45f;
@@ -2927,8 +2927,8 @@ namespace Scale.GAME
 
          // Place cursor.
          m_sprCursor.m_sprCameraOn = false;
-         m_sprCursor.m_sprX = 640f;
-         m_sprCursor.m_sprY = 360f;
+         m_sprCursor.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+         m_sprCursor.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
 
          // Hold generators.
          this.HoldPlatformGenerators(true);
@@ -3120,9 +3120,9 @@ namespace Scale.GAME
                      m_sprCursor.m_sprX += _CSTE_MVT;
                      }
 
-                  if (m_sprCursor.m_sprX > 1280f - m_sprCursor.m_sprOriginX + 70f)
+                  if (m_sprCursor.m_sprX > CLASS_SCREEN.VIEW_WIDTH - m_sprCursor.m_sprOriginX + 70f)
                      {
-                     m_sprCursor.m_sprX = 1280f - m_sprCursor.m_sprOriginX + 70;
+                     m_sprCursor.m_sprX = CLASS_SCREEN.VIEW_WIDTH - m_sprCursor.m_sprOriginX + 70;
                      }
                   }
 
@@ -3154,9 +3154,9 @@ namespace Scale.GAME
                      m_sprCursor.m_sprY += _CSTE_MVT;
                      }
 
-                  if (m_sprCursor.m_sprY > 720f - m_sprCursor.m_sprOriginY + 70f)
+                  if (m_sprCursor.m_sprY > CLASS_SCREEN.VIEW_HEIGHT - m_sprCursor.m_sprOriginY + 70f)
                      {
-                     m_sprCursor.m_sprY = 720f - m_sprCursor.m_sprOriginY + 70;
+                     m_sprCursor.m_sprY = CLASS_SCREEN.VIEW_HEIGHT - m_sprCursor.m_sprOriginY + 70;
                      }
                   }
 
@@ -3310,8 +3310,8 @@ namespace Scale.GAME
 
                _visibleArea.X = (int)(_posTmp.X);
                _visibleArea.Y = (int)(_posTmp.Y);
-               _visibleArea.Width = 1280;
-               _visibleArea.Height = 720;
+               _visibleArea.Width = CLASS_SCREEN.VIEW_WIDTH;
+               _visibleArea.Height = CLASS_SCREEN.VIEW_HEIGHT;
 
                // The tile search covers the visible screen plus a margin of five tiles on each
                // side, clamped to the map.
@@ -3755,16 +3755,16 @@ namespace Scale.GAME
                      this.m_sprMaskLumiereContour[0].m_sprY = 0;
                      this.m_sprMaskLumiereContour[0].m_sprOriginX = 0;
                      this.m_sprMaskLumiereContour[0].m_sprOriginY = 0;
-                     this.m_sprMaskLumiereContour[0].m_sprFrmWidth = 1280;
+                     this.m_sprMaskLumiereContour[0].m_sprFrmWidth = CLASS_SCREEN.VIEW_WIDTH;
                      // The four black bands cover the parts of the 1280x720 screen the mask does
                      // not reach: above it, below it, and to its left and right. The side bands
                      // start where the top band ends.
                      this.m_sprMaskLumiereContour[0].m_sprFrmHeight = (int)(this.m_sprMaskLumiere.m_sprY - this.m_sprMaskLumiere.m_sprOriginY);
 
                      this.m_sprMaskLumiereContour[1].m_sprX = 0;
-                     this.m_sprMaskLumiereContour[1].m_sprY = 720;
-                     this.m_sprMaskLumiereContour[1].m_sprFrmWidth = 1280;
-                     this.m_sprMaskLumiereContour[1].m_sprFrmHeight = (int)(720f - (this.m_sprMaskLumiere.m_sprY + this.m_sprMaskLumiere.m_sprOriginY));
+                     this.m_sprMaskLumiereContour[1].m_sprY = CLASS_SCREEN.VIEW_HEIGHT;
+                     this.m_sprMaskLumiereContour[1].m_sprFrmWidth = CLASS_SCREEN.VIEW_WIDTH;
+                     this.m_sprMaskLumiereContour[1].m_sprFrmHeight = (int)(CLASS_SCREEN.VIEW_HEIGHT - (this.m_sprMaskLumiere.m_sprY + this.m_sprMaskLumiere.m_sprOriginY));
                      this.m_sprMaskLumiereContour[1].m_sprOriginX = 0;
                      // The bottom band is anchored at y = 720 with its origin at its own bottom
                      // edge, so it grows upward to meet the mask.
@@ -3777,9 +3777,9 @@ namespace Scale.GAME
                      this.m_sprMaskLumiereContour[2].m_sprFrmWidth = (int)(this.m_sprMaskLumiere.m_sprX - this.m_sprMaskLumiere.m_sprOriginX);
                      this.m_sprMaskLumiereContour[2].m_sprFrmHeight = this.m_sprMaskLumiere.m_sprFrmHeight;
 
-                     this.m_sprMaskLumiereContour[3].m_sprX = 1280;
+                     this.m_sprMaskLumiereContour[3].m_sprX = CLASS_SCREEN.VIEW_WIDTH;
                      this.m_sprMaskLumiereContour[3].m_sprY = this.m_sprMaskLumiereContour[0].m_sprFrmHeight;
-                     this.m_sprMaskLumiereContour[3].m_sprFrmWidth = (int)(1280f - (this.m_sprMaskLumiere.m_sprX + this.m_sprMaskLumiere.m_sprOriginX));
+                     this.m_sprMaskLumiereContour[3].m_sprFrmWidth = (int)(CLASS_SCREEN.VIEW_WIDTH - (this.m_sprMaskLumiere.m_sprX + this.m_sprMaskLumiere.m_sprOriginX));
                      this.m_sprMaskLumiereContour[3].m_sprFrmHeight = this.m_sprMaskLumiere.m_sprFrmHeight;
                      // The right band is anchored at x = 1280 with its origin at its right edge,
                      // so it grows leftward to meet the mask.
@@ -3869,8 +3869,8 @@ namespace Scale.GAME
             case GAME_LEVEL_STATE.ENIGMA:
                // Mouvement camera.
                Vector2 _posZero = Vector2.Zero;
-               _posZero.X = 1280f / 2;
-               _posZero.Y = 720f / 2;
+               _posZero.X = CLASS_SCREEN.VIEW_WIDTH / 2;
+               _posZero.Y = CLASS_SCREEN.VIEW_HEIGHT / 2;
 
                m_enigmaCurrent.Process();
 
@@ -4205,7 +4205,7 @@ namespace Scale.GAME
                m_sprBackgrounds[_i].m_sprX = -GAME_Camera.m_camera.Translation.X / 2;
                // Vertical parallax is half the camera's distance from the bottom of the level,
                // added to the layer's base Y.
-               m_sprBackgrounds[_i].m_sprY = -((Height * GAME_Tile.GATI_SIZE.Y - 720f + GAME_Camera.m_camera.Translation.Y) / 2 )+ m_sprBackgrounds[_i].m_sprYOld;
+               m_sprBackgrounds[_i].m_sprY = -((Height * GAME_Tile.GATI_SIZE.Y - CLASS_SCREEN.VIEW_HEIGHT + GAME_Camera.m_camera.Translation.Y) / 2 )+ m_sprBackgrounds[_i].m_sprYOld;
                }
 
             m_sprBackgrounds[_i].Ark_SprDisplayToZSort();
@@ -4450,8 +4450,8 @@ namespace Scale.GAME
 
          _visibleArea.X = (int)(_posZero.X);
          _visibleArea.Y = (int)(_posZero.Y);
-         _visibleArea.Width = 1280;
-         _visibleArea.Height = 720;
+         _visibleArea.Width = CLASS_SCREEN.VIEW_WIDTH;
+         _visibleArea.Height = CLASS_SCREEN.VIEW_HEIGHT;
 
          // The tiles drawn cover the visible screen plus one tile on each side, clamped to the
          // map.

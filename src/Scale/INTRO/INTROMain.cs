@@ -33,16 +33,16 @@ namespace Scale.INTRO
             //1
             m_sprIntro = new CLASS_SPR[5];
             m_sprIntro[0] = new CLASS_SPR("INTRO/INTRO_Bg1-1", m_content, ((GameScale)Game).m_spriteBatch);
-            m_sprIntro[0].Ark_SprRecalcAnim(1280, 720);
-            m_sprIntro[0].m_sprX = 640;
-            m_sprIntro[0].m_sprY = 360;
+            m_sprIntro[0].Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprIntro[0].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprIntro[0].m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprIntro[0].m_sprZ = Z_BG;
             m_sprIntro[0].m_sprCameraOn = false;
 
             m_sprIntro[1] = new CLASS_SPR("INTRO/INTRO_Bg1-2", m_content, ((GameScale)Game).m_spriteBatch);
-            m_sprIntro[1].Ark_SprRecalcAnim(1280, 720);
-            m_sprIntro[1].m_sprX = 640;
-            m_sprIntro[1].m_sprY = 360;
+            m_sprIntro[1].Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprIntro[1].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprIntro[1].m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprIntro[1].m_sprZ = 999;
             m_sprIntro[1].m_sprCameraOn = false;
             // The second layer of page one sits in front (Z 999) and fades in from alpha 0 to 255
@@ -52,9 +52,9 @@ namespace Scale.INTRO
 
             //2
             m_sprIntro[2] = new CLASS_SPR("INTRO/INTRO_Bg2-1", m_content, ((GameScale)Game).m_spriteBatch);
-            m_sprIntro[2].Ark_SprRecalcAnim(1280, 720);
-            m_sprIntro[2].m_sprX = 640;
-            m_sprIntro[2].m_sprY = 360;
+            m_sprIntro[2].Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprIntro[2].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprIntro[2].m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprIntro[2].m_sprZ = Z_BG;
             // Page two's background starts invisible; ProcessTransition fades it in once page one
             // has faded away.
@@ -66,9 +66,9 @@ namespace Scale.INTRO
             m_sprIntro[2].Ark_SprResetFlg(FLG_GPH.AUTOPLAY);
 
             m_sprIntro[3] = new CLASS_SPR("INTRO/INTRO_Bg2-2", m_content, ((GameScale)Game).m_spriteBatch);
-            m_sprIntro[3].Ark_SprRecalcAnim(1280, 720);
-            m_sprIntro[3].m_sprX = 640;
-            m_sprIntro[3].m_sprY = 360;
+            m_sprIntro[3].Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprIntro[3].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprIntro[3].m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprIntro[3].m_sprZ = 999;
             m_sprIntro[3].m_sprRGBA.A = 0;
             m_sprIntro[3].Ark_SprSetEffectAlpha(0, 255, 90);
@@ -81,9 +81,9 @@ namespace Scale.INTRO
 
             //3
             m_sprIntro[4] = new CLASS_SPR("INTRO/INTRO_Bg3", m_content, ((GameScale)Game).m_spriteBatch);
-            m_sprIntro[4].Ark_SprRecalcAnim(1280, 720);
-            m_sprIntro[4].m_sprX = 640;
-            m_sprIntro[4].m_sprY = 360;
+            m_sprIntro[4].Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprIntro[4].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprIntro[4].m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprIntro[4].m_sprZ = Z_BG;
             m_sprIntro[4].m_sprCameraOn = false;
             

@@ -34,16 +34,16 @@ namespace Scale.LOGO
 			// Both logos fill the 1280x720 screen centred at (640, 360). With the camera off, the
 			// position is in screen space.
 			m_sprLogoFendevia = new CLASS_SPR("LOGO/LOGO_Fendevia", m_content, ((GameScale)Game).m_spriteBatch);
-			m_sprLogoFendevia.Ark_SprRecalcAnim(1280, 720);
-			m_sprLogoFendevia.m_sprX = 640.0f;
-			m_sprLogoFendevia.m_sprY = 360.0f;
+			m_sprLogoFendevia.Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+			m_sprLogoFendevia.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+			m_sprLogoFendevia.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
 			m_sprLogoFendevia.m_sprZ = Z_LOGO;
 			m_sprLogoFendevia.m_sprCameraOn = false;
 
 			m_sprLogoPasta = new CLASS_SPR("LOGO/LOGO_Pasta", m_content, ((GameScale)Game).m_spriteBatch);
-			m_sprLogoPasta.Ark_SprRecalcAnim(1280, 720);
-			m_sprLogoPasta.m_sprX = 640.0f;
-			m_sprLogoPasta.m_sprY = 360.0f;
+			m_sprLogoPasta.Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+			m_sprLogoPasta.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+			m_sprLogoPasta.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
 			m_sprLogoPasta.m_sprZ = Z_LOGO;
 			m_sprLogoPasta.m_sprCameraOn = false;
 

@@ -31,16 +31,16 @@ namespace Scale.OUTRO
             m_content = new ContentManager(Game.Services, "Content");
             m_sprOutro = new CLASS_SPR[2];
             m_sprOutro[0] = new CLASS_SPR("OUTRO/OUTRO_Bg1", m_content, ((GameScale)Game).m_spriteBatch);
-            m_sprOutro[0].Ark_SprRecalcAnim(1280, 720);
-            m_sprOutro[0].m_sprX = 640;
-            m_sprOutro[0].m_sprY = 360;
+            m_sprOutro[0].Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprOutro[0].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprOutro[0].m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprOutro[0].m_sprZ = Z_BG;
             m_sprOutro[0].m_sprCameraOn = false;
 
             m_sprOutro[1] = new CLASS_SPR("OUTRO/OUTRO_Bg2", m_content, ((GameScale)Game).m_spriteBatch);
-            m_sprOutro[1].Ark_SprRecalcAnim(1280, 720);
-            m_sprOutro[1].m_sprX = 640;
-            m_sprOutro[1].m_sprY = 360;
+            m_sprOutro[1].Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprOutro[1].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprOutro[1].m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprOutro[1].m_sprZ = Z_BG;
             m_sprOutro[1].m_sprCameraOn = false;
 

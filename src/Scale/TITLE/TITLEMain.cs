@@ -66,14 +66,14 @@ namespace Scale.TITLE
             // chargement des sprites
             m_sprBackground = new CLASS_SPR("TITLE/TITLE_Bg", m_content, ((GameScale)Game).m_spriteBatch);
             m_sprBackground.Ark_SprRecalcAnim(m_sprBackground.m_texWidth, m_sprBackground.m_texHeight);
-            m_sprBackground.m_sprX = 640.0f;
-            m_sprBackground.m_sprY = 360.0f;
+            m_sprBackground.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprBackground.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprBackground.m_sprZ = Z_BACKGROUND;
             m_sprBackground.m_sprCameraOn = false;
 
             m_sprLogo = new CLASS_SPR("TITLE/TITLE_Logo", m_content, ((GameScale)Game).m_spriteBatch);
             m_sprLogo.Ark_SprRecalcAnim(m_sprLogo.m_texWidth, m_sprLogo.m_texHeight);
-            m_sprLogo.m_sprX = 640.0f;
+            m_sprLogo.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
             m_sprLogo.m_sprY = 340.0f;
             m_sprLogo.m_sprZ = Z_LOGO;
             // The first argument to the sine move effect is Z_POPUP rather than a distance, so
@@ -84,15 +84,15 @@ namespace Scale.TITLE
 
             m_sprPressStart = new CLASS_SPR[2];
             m_sprPressStart[0] = new CLASS_SPR("TITLE/TITLE_Start", m_content, ((GameScale)Game).m_spriteBatch);
-            m_sprPressStart[0].Ark_SprRecalcAnim(1280, 720);
-            m_sprPressStart[0].m_sprX = 640.0f;
-            m_sprPressStart[0].m_sprY = 360.0f;
+            m_sprPressStart[0].Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprPressStart[0].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprPressStart[0].m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprPressStart[0].m_sprZ = Z_INTERFACE;
             m_sprPressStart[0].m_sprCameraOn = false;
             m_sprPressStart[1] = new CLASS_SPR("TITLE/TITLE_Start_contour", m_content, ((GameScale)Game).m_spriteBatch);
-            m_sprPressStart[1].Ark_SprRecalcAnim(1280, 720);
-            m_sprPressStart[1].m_sprX = 640.0f;
-            m_sprPressStart[1].m_sprY = 360.0f;
+            m_sprPressStart[1].Ark_SprRecalcAnim(CLASS_SCREEN.VIEW_WIDTH, CLASS_SCREEN.VIEW_HEIGHT);
+            m_sprPressStart[1].m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprPressStart[1].m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprPressStart[1].m_sprZ = Z_INTERFACE;
             m_sprPressStart[1].Ark_SprSetEffectAlpha(128, 255, 60);
             m_sprPressStart[1].m_sprEftAlphaOn = true;
@@ -139,8 +139,8 @@ namespace Scale.TITLE
 
             m_sprPopup = new CLASS_SPR("TITLE/TITLE_TextBox", m_content, ((GameScale)Game).m_spriteBatch);
             m_sprPopup.Ark_SprRecalcAnim(750, 344);
-            m_sprPopup.m_sprX = 640.0f;
-            m_sprPopup.m_sprY = 360.0f;
+            m_sprPopup.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprPopup.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             m_sprPopup.m_sprZ = Z_POPUP;
             m_sprPopup.m_sprCameraOn = false;
 
@@ -176,8 +176,8 @@ namespace Scale.TITLE
             m_fntBoutonB.m_fntOriginX = 0.0f;
                        
             m_sprQuadNoir = new CLASS_SPR("QuadNoir", m_content, ((GameScale)Game).m_spriteBatch);
-            m_sprQuadNoir.m_sprX = 640.0f;
-            m_sprQuadNoir.m_sprY = 360.0f;
+            m_sprQuadNoir.m_sprX = CLASS_SCREEN.VIEW_WIDTH / 2;
+            m_sprQuadNoir.m_sprY = CLASS_SCREEN.VIEW_HEIGHT / 2;
             // Smaller Z seems to draw in front here (popup 200, interface 500, background 1000).
             // At 201 the quad sits just behind the popup but in front of the menu, so it dims the
             // menu without hiding the dialog.
