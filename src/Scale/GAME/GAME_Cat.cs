@@ -830,7 +830,7 @@ namespace Scale.GAME
                 GAME_Tile tile = Level.GetTile(lastGoodTile.X, lastGoodTile.Y);
                 // Tiles are 88 pixels wide. The respawn point is the centre of the tile's local
                 // bound, 40 pixels above its top.
-                Vector2 lastPos = new Vector2(lastGoodTile.X * 88 + tile.m_localPosition.X + tile.m_localBound.Center.X, lastGoodTile.Y * 88 + tile.m_localPosition.Y + tile.m_localBound.Top - 40);
+                Vector2 lastPos = new Vector2(lastGoodTile.X * GAME_Tile.GATI_WIDTH + tile.m_localPosition.X + tile.m_localBound.Center.X, lastGoodTile.Y * GAME_Tile.GATI_HEIGHT + tile.m_localPosition.Y + tile.m_localBound.Top - 40);
                 drownDirection.X = lastPos.X - position.X;
                 drownDirection.Y = lastPos.Y - position.Y;
                 isDrawn++;
@@ -838,7 +838,7 @@ namespace Scale.GAME
             else if (isDrawn == 4)
             {
                 GAME_Tile tile = Level.GetTile(lastGoodTile.X, lastGoodTile.Y);
-                Vector2 lastPos = new Vector2(lastGoodTile.X * 88 + tile.m_localPosition.X + tile.m_localBound.Center.X, lastGoodTile.Y * 88 + tile.m_localPosition.Y + tile.m_localBound.Top - 40);
+                Vector2 lastPos = new Vector2(lastGoodTile.X * GAME_Tile.GATI_WIDTH + tile.m_localPosition.X + tile.m_localBound.Center.X, lastGoodTile.Y * GAME_Tile.GATI_HEIGHT + tile.m_localPosition.Y + tile.m_localBound.Top - 40);
                 position.X += drownDirection.X / 8;
                 position.Y += drownDirection.Y / 8;
 
@@ -969,10 +969,10 @@ namespace Scale.GAME
             // Get the Cat's bounding rectangle and find neighboring tiles.
             Rectangle bounds = BoundingRectangle;
             // Clouds move, so the search reaches 2 tiles past the bounds. Each tile is 88 pixels.
-            int leftTile = (int)Math.Floor((float)bounds.Left / 88.0f) - 2;
-            int rightTile = (int)Math.Ceiling((float)((float)bounds.Right / 88.0f)) - 1 + 2;
-            int topTile = (int)Math.Floor((float)bounds.Top / 88.0f) - 2;
-            int bottomTile = (int)Math.Ceiling((float)((float)bounds.Bottom / 88.0f)) - 1 + 2;
+            int leftTile = (int)Math.Floor((float)bounds.Left / GAME_Tile.GATI_WIDTH) - 2;
+            int rightTile = (int)Math.Ceiling((float)bounds.Right / GAME_Tile.GATI_WIDTH) - 1 + 2;
+            int topTile = (int)Math.Floor((float)bounds.Top / GAME_Tile.GATI_HEIGHT) - 2;
+            int bottomTile = (int)Math.Ceiling((float)bounds.Bottom / GAME_Tile.GATI_HEIGHT) - 1 + 2;
 
             for (int y = topTile; y <= bottomTile; ++y) // tous les Y sans exception
             {
@@ -1028,10 +1028,10 @@ namespace Scale.GAME
         {
             // Get the Cat's bounding rectangle and find neighboring tiles.
             Rectangle bounds = BoundingRectangle;
-            int leftTile = (int)Math.Floor((float)bounds.Left / 88.0f) - 1;
-            int rightTile = (int)Math.Ceiling((float)((float)bounds.Right / 88.0f)) - 1 + 1;
-            int topTile = (int)Math.Floor((float)bounds.Top / 88.0f) - 1;
-            int bottomTile = (int)Math.Ceiling((float)((float)bounds.Bottom / 88.0f)) - 1 + 1;
+            int leftTile = (int)Math.Floor((float)bounds.Left / GAME_Tile.GATI_WIDTH) - 1;
+            int rightTile = (int)Math.Ceiling((float)bounds.Right / GAME_Tile.GATI_WIDTH) - 1 + 1;
+            int topTile = (int)Math.Floor((float)bounds.Top / GAME_Tile.GATI_HEIGHT) - 1;
+            int bottomTile = (int)Math.Ceiling((float)bounds.Bottom / GAME_Tile.GATI_HEIGHT) - 1 + 1;
 
             bool springing = false;
             Point springTile = Point.Zero;
@@ -1089,7 +1089,7 @@ namespace Scale.GAME
 															#region Particules break
 
 															CLASS_GEN gen = CLASS_PARTICULE.Ark_PartStartGenerator(7);
-															gen.Ark_GenSetCoordXY(x * 88, y * 88);
+															gen.Ark_GenSetCoordXY(x * GAME_Tile.GATI_WIDTH, y * GAME_Tile.GATI_HEIGHT);
 
 															// SFX
 															CLASS_SOUND.Ark_SndPlaySound("SFX_GAME_Tile_break");

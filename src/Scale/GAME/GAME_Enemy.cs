@@ -972,13 +972,13 @@ namespace Scale.GAME
             // toward the facing side, the sum is divided by the 88-pixel tile size, and one column
             // is stepped back against the facing. Example facing right (+1) at X=500 with width
             // 60: floor(530/88)=6, minus 1 gives 5.
-            myColPosX = (int)(System.Math.Floor((Position.X + (localBounds.Width / 2 * (int)direction)) / 88f) - (int)direction);
-            myColPosY = (int)System.Math.Floor(Position.Y / 88f);
+            myColPosX = (int)(System.Math.Floor((Position.X + (localBounds.Width / 2 * (int)direction)) / GAME_Tile.GATI_WIDTH) - (int)direction);
+            myColPosY = (int)System.Math.Floor(Position.Y / GAME_Tile.GATI_HEIGHT);
             if(m_type == GAEN_TYPE.BOSS)
             {
                 // The boss's row is taken from its start position, not its live position, so the
                 // border tests still read its home row when its Y is not at its start.
-                myColPosY = (int)System.Math.Floor(startPosition.Y / 88f);
+                myColPosY = (int)System.Math.Floor(startPosition.Y / GAME_Tile.GATI_HEIGHT);
             }
             #endregion
 
@@ -1045,16 +1045,16 @@ namespace Scale.GAME
                     position += velocity;
 
                     // turn around at the moving limit
-                    if (System.Math.Abs(position.X - startPosition.X) > 88 * m_movingLimitTileNb)
+                    if (System.Math.Abs(position.X - startPosition.X) > GAME_Tile.GATI_WIDTH * m_movingLimitTileNb)
                     {
                         // correct position
                         if (position.X - startPosition.X > 0)
                         {
-                            position.X = startPosition.X + 88 * m_movingLimitTileNb;
+                            position.X = startPosition.X + GAME_Tile.GATI_WIDTH * m_movingLimitTileNb;
                         }
                         else
                         {
-                            position.X = startPosition.X - 88 * m_movingLimitTileNb;
+                            position.X = startPosition.X - GAME_Tile.GATI_WIDTH * m_movingLimitTileNb;
                         }
 
                         waitTime = 0;

@@ -42,15 +42,15 @@ namespace Scale.GAME
 
 				position += move;
 
-				if ( Math.Abs( position.X - startPosition.X ) > 88 * m_movingLimitTileNb )
+				if ( Math.Abs( position.X - startPosition.X ) > GAME_Tile.GATI_WIDTH * m_movingLimitTileNb )
 				{
 					if ( position.X - startPosition.X > 0f )
 					{
-						position.X = startPosition.X + 88 * m_movingLimitTileNb ;
+						position.X = startPosition.X + GAME_Tile.GATI_WIDTH * m_movingLimitTileNb ;
 					}
 					else
 					{
-						position.X = startPosition.X - 88 * m_movingLimitTileNb;
+						position.X = startPosition.X - GAME_Tile.GATI_WIDTH * m_movingLimitTileNb;
 					}
 
 					waitTime = 0f;
