@@ -177,10 +177,11 @@ namespace LowLevel{
 	{
 		float angle = _angle;
 		float tempAngle;
-		short tmprnd;
-		float tmp1;
-		float tmp2;
-		float tmp3;
+		short rndFrameOffset;
+		float alpha;
+		float rndScale;
+		float scale;
+		float radians;
 
 		//On calcule le nombre de frame à jouer
 		short framesToPlay = (short) (_generateur.m_genFrmStop - _generateur.m_genFrmStart);			
@@ -188,14 +189,14 @@ namespace LowLevel{
 		//Si le nombre est inférieur à 0 (dans le cas où on ne définit pas de plage de frame, on prend le nombre total de frame), alors le nombre de frames à jouer prend la valeur du nombre de frame total
 		if (framesToPlay < 0)
 			framesToPlay = (short)m_boulGph.m_gphFrmNb;
-		short test2 = 0;
+		short callbackResult = 0;
 		
 		//Pendant le lancement de la boulette on appele un callBack
 		if(_generateur.m_genCallback != null)
-			test2 = _generateur.m_genCallback(_generateur,this,-1,(short)_idx, EVENT_CB_GEN.CREATE);
+			callbackResult = _generateur.m_genCallback(_generateur,this,-1,(short)_idx, EVENT_CB_GEN.CREATE);
 
 		//Si le callBack renvoit -1 c'est que la boulette ne peut pas être créer, on quitte donc la méthode
-		if (test2 == -1)
+		if (callbackResult == -1)
 			return(-1);
 		
 		
@@ -222,25 +223,25 @@ namespace LowLevel{
 		if (_generateur.m_genRndFrame > 0)
 		{
 			if ((_generateur.m_genRndMaskOnce & 128) != 0)
-				tmprnd = m_boulRndFrameCur;
+				rndFrameOffset = m_boulRndFrameCur;
 			else
 			{
-				// tmprnd is an integer from 0 to m_genRndFrame. When a frame range narrower than
+				// rndFrameOffset is an integer from 0 to m_genRndFrame. When a frame range narrower than
 				// the strip is animated, it becomes a whole-block offset. Example: 16 frames,
 				// start 0, stop 4 gives framesToPlay 4. With m_genRndFrame 3 the offsets are 0, 4,
 				// 8 or 12, capped at 16 - 4 = 12.
-				tmprnd = (short) ((_generateur.m_genRndFrame + 1) * CLASS_TOOLS.m_random.NextDouble());
+				rndFrameOffset = (short) ((_generateur.m_genRndFrame + 1) * CLASS_TOOLS.m_random.NextDouble());
 			
 				if (_generateur.m_genAnmSpeed > -1 && framesToPlay < m_boulGph.m_gphFrmNb)
 				{
-					tmprnd =(short)(tmprnd * framesToPlay);
-					if(tmprnd > (m_boulGph.m_gphFrmNb - framesToPlay))
-						tmprnd = (short)(m_boulGph.m_gphFrmNb - framesToPlay);
+					rndFrameOffset =(short)(rndFrameOffset * framesToPlay);
+					if(rndFrameOffset > (m_boulGph.m_gphFrmNb - framesToPlay))
+						rndFrameOffset = (short)(m_boulGph.m_gphFrmNb - framesToPlay);
 				}
 				else
 				{
-					if (tmprnd > m_boulGph.m_gphFrmNb)
-						tmprnd = (short)m_boulGph.m_gphFrmNb;
+					if (rndFrameOffset > m_boulGph.m_gphFrmNb)
+						rndFrameOffset = (short)m_boulGph.m_gphFrmNb;
 				}
 			}
 			
@@ -250,15 +251,15 @@ namespace LowLevel{
 				{
 					// Start, stop and loop all shift by the same offset, so the animation stays
 					// inside the chosen block.
-					m_boulFrmStart = (short) (_generateur.m_genFrmStart + tmprnd);
-					m_boulFrmStop = (short) (_generateur.m_genFrmStop + tmprnd);
-					m_boulFrmLoop = (short) (_generateur.m_genFrmLoop + tmprnd);
+					m_boulFrmStart = (short) (_generateur.m_genFrmStart + rndFrameOffset);
+					m_boulFrmStop = (short) (_generateur.m_genFrmStop + rndFrameOffset);
+					m_boulFrmLoop = (short) (_generateur.m_genFrmLoop + rndFrameOffset);
 				}
-				m_boulFrmCur = (short) (_generateur.m_genFrmStart + tmprnd);
+				m_boulFrmCur = (short) (_generateur.m_genFrmStart + rndFrameOffset);
 			}
 			else
 			{
-				m_boulFrmCur = (short) (_generateur.m_genFrmCur + tmprnd);
+				m_boulFrmCur = (short) (_generateur.m_genFrmCur + rndFrameOffset);
 			}
 		}
 		else
@@ -323,51 +324,51 @@ namespace LowLevel{
 		// Start alpha is min(AlphaMin + FadeIn, AlphaMax) plus a random part, capped at 1, then
 		// stored in the low byte. Example: 0.2 + 0.1 capped to 0.25, plus 0.5, gives 0.75, stored
 		// as 191.
-		tmp1 = _generateur.m_genAlphaMin + m_boulFadeIn;
+		alpha = _generateur.m_genAlphaMin + m_boulFadeIn;
 		
 		//On voit si la transparence actuel est supérieur à la transparence max accepté, si oui alors on utilise la transparence max
-		if (tmp1 > _generateur.m_genAlphaMax)
-			tmp1 = _generateur.m_genAlphaMax;
+		if (alpha > _generateur.m_genAlphaMax)
+			alpha = _generateur.m_genAlphaMax;
 		
 		if ((_generateur.m_genRndMaskOnce & 64) != 0)
 		{
-			tmp1 += m_boulRndAlphaCur;
-			if (tmp1 > 1)
-				tmp1 = 1;
+			alpha += m_boulRndAlphaCur;
+			if (alpha > 1)
+				alpha = 1;
 			
-			m_boulGph.m_gphRGBAHexa |= (uint) (tmp1 * 0xFF) & 0xFF;
+			m_boulGph.m_gphRGBAHexa |= (uint) (alpha * 0xFF) & 0xFF;
 		}
 		else
 		{
-			tmp1 += (float)(_generateur.m_genRndAlpha * CLASS_TOOLS.m_random.NextDouble());
-			if (tmp1 > 1)
-				tmp1 = 1;
+			alpha += (float)(_generateur.m_genRndAlpha * CLASS_TOOLS.m_random.NextDouble());
+			if (alpha > 1)
+				alpha = 1;
 			
-			m_boulGph.m_gphRGBAHexa |= (uint)(tmp1 * 0xFF) & 0xFF;
+			m_boulGph.m_gphRGBAHexa |= (uint)(alpha * 0xFF) & 0xFF;
 		}
 		
 		//Les scales!:
 		//Cas ou la random scale est déterminée au début
 		if ((_generateur.m_genRndMaskOnce & 32) != 0)
-			tmp2 = m_boulRndScaleCur;
+			rndScale = m_boulRndScaleCur;
 		else
-			tmp2 = (float) (_generateur.m_genRndScale * CLASS_TOOLS.m_random.NextDouble());
+			rndScale = (float) (_generateur.m_genRndScale * CLASS_TOOLS.m_random.NextDouble());
 		
 		
 		// The same random scale is added to X and Y, so both axes grow by the same amount.
-		tmp3 = _generateur.m_genScaleXMin + _generateur.m_genScaleIn;
+		scale = _generateur.m_genScaleXMin + _generateur.m_genScaleIn;
 
-		if (tmp3 > _generateur.m_genScaleXMax)
-			tmp3 = _generateur.m_genScaleXMax;
+		if (scale > _generateur.m_genScaleXMax)
+			scale = _generateur.m_genScaleXMax;
 		
-		m_boulGph.m_gphScaleX = (float) (tmp3 + tmp2);
+		m_boulGph.m_gphScaleX = scale + rndScale;
 
 		
-		tmp3 = _generateur.m_genScaleYMin + _generateur.m_genScaleIn;
+		scale = _generateur.m_genScaleYMin + _generateur.m_genScaleIn;
 		
-		if (tmp3 > _generateur.m_genScaleYMax)
-			tmp3 = _generateur.m_genScaleYMax;
-		m_boulGph.m_gphScaleY = (float) (tmp3 + tmp2);
+		if (scale > _generateur.m_genScaleYMax)
+			scale = _generateur.m_genScaleYMax;
+		m_boulGph.m_gphScaleY = scale + rndScale;
 		
 		//les coordonnées d'apparition de la particule
 		//Midle chosen rnd instanciated
@@ -398,18 +399,18 @@ namespace LowLevel{
 				angle = (float) Math.Atan2(-(_generateur.m_genGphTarget.m_gphY - m_boulGph.m_gphY), _generateur.m_genGphTarget.m_gphX - m_boulGph.m_gphX);
 				
 				//On met dans une variable l'angle + un angle random
-				tmp3 = (angle % 360) - MathHelper.ToRadians(_generateur.m_genRndAngle / 2f);
+				radians = (angle % 360) - MathHelper.ToRadians(_generateur.m_genRndAngle / 2f);
 				
 				//On met dans les vecteur uniquement l'angle
-				m_boulGph.m_gphVectX = (float) (Math.Cos(tmp3));
-				m_boulGph.m_gphVectY = (float) (-Math.Sin(tmp3));
+				m_boulGph.m_gphVectX = (float) (Math.Cos(radians));
+				m_boulGph.m_gphVectY = (float) (-Math.Sin(radians));
 			}
 			else
 			{
 				//Si on a pas de cible, on utilise l'angle passé en paramètre et l'angle random pour le lancement de la boulette
-				tmp3 = MathHelper.ToRadians((angle + tempAngle) % 360);
-				m_boulGph.m_gphVectX = (float) (Math.Cos(tmp3));
-				m_boulGph.m_gphVectY = (float) (-Math.Sin(tmp3));
+				radians = MathHelper.ToRadians((angle + tempAngle) % 360);
+				m_boulGph.m_gphVectX = (float) (Math.Cos(radians));
+				m_boulGph.m_gphVectY = (float) (-Math.Sin(radians));
 				
 			}
 		}
@@ -561,17 +562,17 @@ namespace LowLevel{
 		m_boulAnmSpeedCur += _inc;
 		if(m_boulAnmSpeedCur > m_boulAnmSpeed)
 		{
-			float tmp;
+			float frameEnd;
 			//remise a zero
 			m_boulAnmSpeedCur = 0;
 
 			//passage a la frame suivante
 			if( m_boulFrmStop < 0 || m_boulFrmStop >= m_boulGph.m_gphFrmNb )
-				tmp = m_boulGph.m_gphFrmNb;
+				frameEnd = m_boulGph.m_gphFrmNb;
 			else
-				tmp = m_boulFrmStop;
+				frameEnd = m_boulFrmStop;
 	
-			if( ++m_boulFrmCur >= tmp)
+			if( ++m_boulFrmCur >= frameEnd)
 				m_boulFrmCur = m_boulFrmLoop ;
 		}
 		
@@ -595,7 +596,7 @@ namespace LowLevel{
 			//dans le cas ou on a CYC
 			float angle;
 			angle=m_boulGen.m_genAngCur;
-			float tmp2;
+			float waveRadians;
 			
 			//Pas mal de chose vont se passer ici
 			if (m_boulCycFreq > 0)
@@ -631,7 +632,7 @@ namespace LowLevel{
 					//cas angle
 					if((m_boulCycMask & 2) != 0)
 					{
-						float tmp1;
+						float angleRadians;
 						
 						if ((m_boulGen.m_genRndMaskOnce & 8) == 0)//on ne refait que angle aléatoire car on a déja effectué certains tirages au sors du sort !
 							m_boulRndAngleCur = (float) (m_boulGen.m_genRndAngle * CLASS_TOOLS.m_random.NextDouble());
@@ -646,19 +647,19 @@ namespace LowLevel{
 								angle = (float) Math.Atan2(-(m_boulGen.m_genGphTarget.m_gphY - m_boulGph.m_gphY), m_boulGen.m_genGphTarget.m_gphX - m_boulGph.m_gphX);
 								
 								//position du pointeur
-								tmp1 = ((angle) % 360) - MathHelper.ToRadians(m_boulGen.m_genRndAngle / 2f);
+								angleRadians = ((angle) % 360) - MathHelper.ToRadians(m_boulGen.m_genRndAngle / 2f);
 								
-								m_boulGph.m_gphVectX = (float) (Math.Cos(tmp1));
-								m_boulGph.m_gphVectY = (float) (-Math.Sin(tmp1));
+								m_boulGph.m_gphVectX = (float) (Math.Cos(angleRadians));
+								m_boulGph.m_gphVectY = (float) (-Math.Sin(angleRadians));
 							}
 							else
 							{
 								//on redefinit l'angle de la boulette LANGLE
 			
-								tmp1 = MathHelper.ToRadians((angle + m_boulRndAngleCur) % 360);
+								angleRadians = MathHelper.ToRadians((angle + m_boulRndAngleCur) % 360);
 								
-								m_boulGph.m_gphVectX = (float) (Math.Cos(tmp1));
-								m_boulGph.m_gphVectY = (float) (-Math.Sin(tmp1));
+								m_boulGph.m_gphVectX = (float) (Math.Cos(angleRadians));
+								m_boulGph.m_gphVectY = (float) (-Math.Sin(angleRadians));
 							}
 						}
 					}
@@ -729,14 +730,14 @@ namespace LowLevel{
 				// Orbit mode: the radius grows by speed each frame. The angle is reduced with %
 				// 360, which keeps its sign, before conversion. RotAxe is added after this frame's
 				// position is computed, so it takes effect next frame.
-				float tmp1;
+				float angleRadians;
 
 				m_boulGph.m_gphVectX += m_boulGph.m_gphSpeed;
 				m_boulGph.m_gphVectY %= 360;
-				tmp1 = MathHelper.ToRadians(m_boulGph.m_gphVectY);
+				angleRadians = MathHelper.ToRadians(m_boulGph.m_gphVectY);
 				m_boulGph.m_gphVectY += m_boulGen.m_genRotAxe;	//incriemente la position
-				m_boulGph.m_gphX = (float) (m_boulGen.m_genCoordX + Math.Cos(tmp1) * m_boulGph.m_gphVectX);
-				m_boulGph.m_gphY = (float) (m_boulGen.m_genCoordY - Math.Sin(tmp1) * m_boulGph.m_gphVectX);
+				m_boulGph.m_gphX = (float) (m_boulGen.m_genCoordX + Math.Cos(angleRadians) * m_boulGph.m_gphVectX);
+				m_boulGph.m_gphY = (float) (m_boulGen.m_genCoordY - Math.Sin(angleRadians) * m_boulGph.m_gphVectX);
 			}
 			
 			//on boost car  [.genSpeedInc > 0
@@ -928,12 +929,12 @@ namespace LowLevel{
 				//Droite=0  Bas=0    Gauche=180 Haut=180   => ANGLE TO DEGREE
 				//Droite=1  Bas=Bas  Gauche=-1  Haut=Haut  => Sin(ARGUMENT)
 
-				tmp2 = MathHelper.ToRadians(m_boulTrjFreqVCur * 360 / m_boulGen.m_genGlobVariFreqV);
+				waveRadians = MathHelper.ToRadians(m_boulTrjFreqVCur * 360 / m_boulGen.m_genGlobVariFreqV);
 
 				if( m_boulTrjAmpCur < m_boulGen.m_genGlobVariAmpV )
-					m_boulGph.m_gphY += ((float) Math.Sin(tmp2) * m_boulTrjAmpCur);
+					m_boulGph.m_gphY += ((float) Math.Sin(waveRadians) * m_boulTrjAmpCur);
 				else
-					m_boulGph.m_gphY += ((float) Math.Sin(tmp2) * m_boulGen.m_genGlobVariAmpV);
+					m_boulGph.m_gphY += ((float) Math.Sin(waveRadians) * m_boulGen.m_genGlobVariAmpV);
 			}
 			
 			//car B est B
@@ -947,22 +948,22 @@ namespace LowLevel{
 				if(m_boulTrjFreqHCur > m_boulGen.m_genGlobVariFreqH )
 					m_boulTrjFreqHCur -=m_boulGen.m_genGlobVariFreqH;
 				//on tinsi l'angle
-				tmp2 = MathHelper.ToRadians(m_boulTrjFreqHCur * 360 /m_boulGen.m_genGlobVariFreqH);
+				waveRadians = MathHelper.ToRadians(m_boulTrjFreqHCur * 360 /m_boulGen.m_genGlobVariFreqH);
 				
 				if( m_boulTrjAmpCur < m_boulGen.m_genGlobVariAmpH )
-					m_boulGph.m_gphX += ((float) Math.Cos(tmp2) * m_boulTrjAmpCur);
+					m_boulGph.m_gphX += ((float) Math.Cos(waveRadians) * m_boulTrjAmpCur);
 				else
-					m_boulGph.m_gphX += ((float) Math.Cos(tmp2) * m_boulGen.m_genGlobVariAmpH);
+					m_boulGph.m_gphX += ((float) Math.Cos(waveRadians) * m_boulGen.m_genGlobVariAmpH);
 			}
 			
 			//Rappel du callback qd une fois le life termin,
 			if (m_boulLife == 0 || (m_boulGph.m_gphRGBAHexa & 0xFF) < 1)
 			{
 				//on verifie callback
-				short test = 0;
+				short callbackResult = 0;
 				
 				if(m_boulGen.m_genCallback != null)
-					test = m_boulGen.m_genCallback(m_boulGen,this,-1,m_boulIdx, EVENT_CB_GEN.DEAD_TIME);
+					callbackResult = m_boulGen.m_genCallback(m_boulGen,this,-1,m_boulIdx, EVENT_CB_GEN.DEAD_TIME);
 
 				// The end sub-emitter is started before Ark_BoulEnd moves the particle off-screen,
 				// so it spawns at the last visible position. It runs whatever the callback
@@ -978,7 +979,7 @@ namespace LowLevel{
 				// A return of -1 skips Ark_BoulEnd: the particle is not moved and m_genBoulCurMin
 				// is not lowered. If alpha hit 0 while life remains, this branch runs again next
 				// frame.
-				if( test != -1)				//clash ?
+				if( callbackResult != -1)				//clash ?
 				{
 					Ark_BoulEnd();
 					return;
