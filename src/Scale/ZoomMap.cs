@@ -55,8 +55,8 @@ namespace Scale
             MAP_CASE_CONTENT[,] mapContent = new MAP_CASE_CONTENT[HauteurMap, LargeurMap];
 
             // The high bit holds the cell type, the remaining 0x7F holds the content.
-            byte mt = 0x80;
-            byte mc = (byte)(0xff - mt);
+            byte typeMask = 0x80;
+            byte contentMask = (byte)(0xff - typeMask);
 
             
             byte bdata;
@@ -67,10 +67,10 @@ namespace Scale
                 {
                     bdata = input.ReadByte();
                     // The masked value is always 0 or 128, so it lands exactly on EMPTY or FULL.
-                    mapType[i, j] = (MAP_CASE_TYPE)((byte)(bdata & mt));
+                    mapType[i, j] = (MAP_CASE_TYPE)(bdata & typeMask);
                     // The low seven bits give 0 to 127; only 0 to 7 have names, and a larger value
                     // is cast without error into an unnamed member.
-                    mapContent[i, j] = (MAP_CASE_CONTENT)((byte)(bdata & mc));
+                    mapContent[i, j] = (MAP_CASE_CONTENT)(bdata & contentMask);
                 }
             }
             

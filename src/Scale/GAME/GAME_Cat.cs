@@ -262,7 +262,7 @@ namespace Scale.GAME
 
         public void onJump()
         {
-            CLASS_GEN gen = CLASS_PARTICULE.Ark_PartStartGenerator(15);
+            CLASS_GEN gen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_JUMP);
             gen.Ark_GenSetCoordXY(position.X, position.Y);
 
             if (isJumping)
@@ -279,7 +279,7 @@ namespace Scale.GAME
 			if (m_catEnergy > 0)
 			{
 				// Particules
-				CLASS_GEN gen = CLASS_PARTICULE.Ark_PartStartGenerator(19);
+				CLASS_GEN gen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_DROWN);
 				gen.Ark_GenSetCoordXY(position.X, position.Y);
 
 				// SFX
@@ -331,7 +331,7 @@ namespace Scale.GAME
                 short nbJauge = (short)(_nb / 2 + 1);
                 for (short i = 0; i < nbJauge; i++)
                 {
-                    CLASS_GEN gen = CLASS_PARTICULE.Ark_PartStartGenerator(8);
+                    CLASS_GEN gen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_ENERGY);
                     gen.Ark_GenSetCoordXY(level.m_sprItEnergy[i + m_catEnergy / 2].m_sprX, level.m_sprItEnergy[i + m_catEnergy / 2].m_sprY);
                 }
             }
@@ -400,7 +400,7 @@ namespace Scale.GAME
                 if (m_enigmaToxicStart != -1 && m_enigmaToxicStop != -1)
                     m_enigma = (short)CLASS_TOOLS.m_random.Next(m_enigmaToxicStart, m_enigmaToxicStop + 1);
 
-                m_genToxic = CLASS_PARTICULE.Ark_PartStartGenerator(24);
+                m_genToxic = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_TOXIC_CAT);
             }
             else
             {
@@ -434,7 +434,7 @@ namespace Scale.GAME
 			{
 				isMaou = true;
 				m_catMaouJauge = 0;
-                CLASS_GEN gen = CLASS_PARTICULE.Ark_PartStartGenerator(5);
+                CLASS_GEN gen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.ATTACK_CAT_MAOU);
                 gen.Ark_GenSetCoordXY(position.X, position.Y - 64);
                 if ((m_catState.m_sprite.m_sprFlg & FLG_GPH.FLIPH) != 0)
                     gen.m_genAngStart = gen.m_genAngCur = 180.0f;
@@ -882,7 +882,7 @@ namespace Scale.GAME
             // every running frame.
             if (saveRunFlag == false && m_catState.m_state == GACT_STATE.RUN)
             {
-                CLASS_GEN gen = CLASS_PARTICULE.Ark_PartStartGenerator(15);
+                CLASS_GEN gen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_JUMP);
                 gen.Ark_GenSetCoordXY(position.X, position.Y);
                 CLASS_SOUND.Ark_SndPlaySound("SFX_GAME_Cat_run");
             }
@@ -1088,7 +1088,7 @@ namespace Scale.GAME
 														{
 															#region Particules break
 
-															CLASS_GEN gen = CLASS_PARTICULE.Ark_PartStartGenerator(7);
+															CLASS_GEN gen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_BREAKABLE);
 															gen.Ark_GenSetCoordXY(x * GAME_Tile.GATI_WIDTH, y * GAME_Tile.GATI_HEIGHT);
 
 															// SFX

@@ -412,9 +412,9 @@ namespace Scale.GAME
                                     if (Math.Abs(Position.X - level.Player.Position.X) <= 1544f && Math.Abs(Position.Y - level.Player.Position.Y) <= 1440f)
                                     {
                                         if (level.Player.Position.X < Position.X)
-                                            m_lastGen = CLASS_PARTICULE.Ark_PartStartGenerator(3);
+                                            m_lastGen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.ATTACK_CHEESE_LEFT);
                                         else
-                                            m_lastGen = CLASS_PARTICULE.Ark_PartStartGenerator(4);
+                                            m_lastGen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.ATTACK_CHEESE_RIGHT);
 
                                         GAEN_SetState(GAEN_STATE.ATTACK);
                                     }

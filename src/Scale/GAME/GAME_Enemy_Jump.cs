@@ -130,11 +130,11 @@ namespace Scale.GAME
                                 case GAEN_TYPE.ROBOT:
                                     // The robot's generator is rotated to 180 degrees to aim left;
                                     // the mouse uses a separate generator per direction instead.
-                                    m_lastGen = CLASS_PARTICULE.Ark_PartStartGenerator(17);
+                                    m_lastGen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.ATTACK_ROBOT);
                                     m_lastGen.m_genAngStart = m_lastGen.m_genAngCur = 180.0f;
                                     break;
                                 case GAEN_TYPE.MOUSE:
-                                    m_lastGen = CLASS_PARTICULE.Ark_PartStartGenerator(3);
+                                    m_lastGen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.ATTACK_CHEESE_LEFT);
                                     break;
                             }
                         }
@@ -143,11 +143,11 @@ namespace Scale.GAME
                             switch (this.m_type)
                             {
                                 case GAEN_TYPE.ROBOT:
-                                    m_lastGen = CLASS_PARTICULE.Ark_PartStartGenerator(17);
+                                    m_lastGen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.ATTACK_ROBOT);
                                     m_lastGen.m_genAngStart = m_lastGen.m_genAngCur = 00.0f;
                                     break;
                                 case GAEN_TYPE.MOUSE:
-                                    m_lastGen = CLASS_PARTICULE.Ark_PartStartGenerator(4);
+                                    m_lastGen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.ATTACK_CHEESE_RIGHT);
                                     break;
                             }
                         }

@@ -29,9 +29,9 @@ namespace Scale.GAME
         public override void TurnOn()
         {
             if (m_genGlobalSnow == null)
-                m_genGlobalSnow = CLASS_PARTICULE.Ark_PartStartGenerator(12);
+                m_genGlobalSnow = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_BG_NEIGE);
 
-            m_genSnow = CLASS_PARTICULE.Ark_PartStartGenerator(13);
+            m_genSnow = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_NEIGE_MACHINE);
             m_genSnow.Ark_GenSetCoordXY(Position.X - 30, Position.Y - 140);
 
             if (m_genClouds != null)
@@ -49,7 +49,7 @@ namespace Scale.GAME
 
         public override void TurnOff()
         {
-            m_genClouds = CLASS_PARTICULE.Ark_PartStartGenerator(14);
+            m_genClouds = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_CLOUDS_MACHINE);
             m_genClouds.Ark_GenSetCoordXY(Position.X - 40, Position.Y - 140);
 
             if (m_genGlobalSnow != null)

@@ -44,7 +44,7 @@ namespace Scale.GAME
 
         public bool m_tileOn;
         public bool m_isColide;
-        public bool m_wavColide;
+        public bool m_wasColide;
         public bool m_active;
 
         public short m_enigma = -1;
@@ -85,7 +85,7 @@ namespace Scale.GAME
             switch (m_type)
             {
                 case GATI_TYPE.CLOUD:
-                    m_genDeco = LowLevel.CLASS_PARTICULE.Ark_PartStartGenerator(23);
+                    m_genDeco = LowLevel.CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_CLOUD);
                     break;
                 default:
                     m_genDeco = null;
@@ -345,13 +345,13 @@ namespace Scale.GAME
                     // Starts only on the first frame of contact (colliding now, not last frame)
                     // and not while a shake is running, so standing in the leaves does not restart
                     // it. Needs a non-null m_sprite and m_decoTile.
-                    if (m_isColide && !m_wavColide && !m_sprite.m_sprEftMoveSinOn)
+                    if (m_isColide && !m_wasColide && !m_sprite.m_sprEftMoveSinOn)
                     {
                         m_sprite.Ark_SprSetEffectMoveSin(7, 5, 0, 21);
                         m_sprite.m_sprEftMoveSinOn = true;
                         m_decoTile.m_sprite.Ark_SprSetEffectMoveSin(7, 5, 0, 21);
                         m_decoTile.m_sprite.m_sprEftMoveSinOn = true;
-                        LowLevel.CLASS_GEN gen = LowLevel.CLASS_PARTICULE.Ark_PartStartGenerator(25);
+                        LowLevel.CLASS_GEN gen = LowLevel.CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_LEAVES);
                         // 44 is half of a tile, placing the particles at the tile's centre.
                         gen.Ark_GenSetCoordXY(m_sprite.m_sprX + 44, m_sprite.m_sprY + 44);
                     }
@@ -360,7 +360,7 @@ namespace Scale.GAME
 
             // The previous frame's state must be saved before clearing, or the first-contact test
             // above would fire every frame.
-            m_wavColide = m_isColide;
+            m_wasColide = m_isColide;
             m_isColide = false;
         }
     }

@@ -533,7 +533,7 @@ namespace Scale.GAME
             m_sprGPS.m_sprX = m_sprGPS.m_sprY = -100f;
             // Starts a new background generator each attempt. GAZM_KillGenBg stops it when the
             // stage ends.
-            m_genBackground = CLASS_PARTICULE.Ark_PartStartGenerator(9);
+            m_genBackground = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_BG_MODE_ZOOM);
         }
 
         // ZOOM RESET HELP

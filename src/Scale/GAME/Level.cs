@@ -1012,7 +1012,7 @@ namespace Scale.GAME
          {
          if (m_levelIndex != 6)
             {
-            _gen = CLASS_PARTICULE.Ark_PartStartGenerator(6);
+            _gen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_EXIT);
             // The exit particles sit 20 pixels above the exit tile's centre.
             _gen.Ark_GenSetCoordXY (exit.X, exit.Y - Z_TEXTBOX);
             }
@@ -1259,7 +1259,7 @@ namespace Scale.GAME
          CLASS_GEN _gen;
 
          _tile = new GAME_Tile(_type, collision);
-         _gen = CLASS_PARTICULE.Ark_PartStartGenerator(16);
+         _gen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_TOXIC);
          _gen.Ark_GenSetCoordXY((x + 0.5f) * GAME_Tile.GATI_SIZE.X, (y + 0.5f) * GAME_Tile.GATI_SIZE.Y);
          
          return _tile;
@@ -2470,7 +2470,7 @@ namespace Scale.GAME
 
          this.GetTile(exitCase.X, exitCase.Y).m_tileOn = true;
 
-         _gen = CLASS_PARTICULE.Ark_PartStartGenerator(6);
+         _gen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_EXIT);
          _gen.Ark_GenSetCoordXY (exit.X, exit.Y - Z_TEXTBOX);
 
          // Swaps the tile chosen in scan mode. It relies on m_tilSelectedCase still holding the
@@ -2528,7 +2528,7 @@ namespace Scale.GAME
          CutTreeUp (_x, _y - 1);
          CutTreeLeft (_x - 1, _y);
 
-         _gen = CLASS_PARTICULE.Ark_PartStartGenerator(28);
+         _gen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_TREE_FALL);
          // The cut particles start 4 cells left of and 2 cells above the cut tile.
          _gen.Ark_GenSetCoordXY((_x - 4) * GAME_Tile.GATI_SIZE.X, (_y - 2) * GAME_Tile.GATI_SIZE.Y);
          }
@@ -2573,7 +2573,7 @@ namespace Scale.GAME
          tiles[m_tilSelectedCase.X, m_tilSelectedCase.Y] = tiles[m_tilSelectedCase.X, m_tilSelectedCase.Y].m_otherTile;
 
          // Create gen.
-         CLASS_GEN _gen = CLASS_PARTICULE.Ark_PartStartGenerator(31);
+         CLASS_GEN _gen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_TRESOR);
          _gen.Ark_GenSetCoordXY(m_sprItTresor[_num].m_sprX, m_sprItTresor[_num].m_sprY);
          }
 
@@ -2690,50 +2690,50 @@ namespace Scale.GAME
          {
          // Holds all platform generators while a sign or scan is open. With _hideInterface,
          // generators 8, 21 and 31 are also made invisible.
-         CLASS_PARTICULE.m_partGenerator[1].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[2].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[26].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[32].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[3].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[4].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[17].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[5].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[6].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[7].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[8].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_OISEAUX].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_ROCKHEAD].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_SIMPLE].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CHEESE_LEFT].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CHEESE_RIGHT].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_ROBOT].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CAT_MAOU].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_EXIT].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_BREAKABLE].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_ENERGY].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
 
          // Hide interface.
          if (_hideInterface)
             {
-            CLASS_PARTICULE.m_partGenerator[8].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+            CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_ENERGY].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
             }
 
-         CLASS_PARTICULE.m_partGenerator[12].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[13].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[14].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[16].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[15].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[19].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[21].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_BG_NEIGE].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_NEIGE_MACHINE].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_CLOUDS_MACHINE].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TOXIC].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_JUMP].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_DROWN].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_JAUGE].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
 
          // Hide interface.
          if (_hideInterface)
             {
-            CLASS_PARTICULE.m_partGenerator[21].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+            CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_JAUGE].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
             }
 
-         CLASS_PARTICULE.m_partGenerator[31].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TRESOR].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
 
          // Hide interface.
          if (_hideInterface)
             {
-            CLASS_PARTICULE.m_partGenerator[31].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+            CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TRESOR].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
             }
 
-         CLASS_PARTICULE.m_partGenerator[23].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[24].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[25].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[28].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_CLOUD].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TOXIC_CAT].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_LEAVES].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TREE_FALL].Ark_GenSetFlg(FLG_GEN.HOLD | FLG_GEN.HOLD_BOUL, true);
          }
 
       /// <summary>
@@ -2741,56 +2741,56 @@ namespace Scale.GAME
       /// </summary>
       public void RestorePlatformGenerators()
          {
-         CLASS_PARTICULE.m_partGenerator[1].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[1].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[2].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[2].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[26].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[26].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[32].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[32].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[3].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[3].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[4].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[4].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[17].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[17].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[5].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[5].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[6].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[6].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[7].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[7].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[8].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[8].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_OISEAUX].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_OISEAUX].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_ROCKHEAD].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_ROCKHEAD].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_SIMPLE].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_SIMPLE].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CHEESE_LEFT].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CHEESE_LEFT].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CHEESE_RIGHT].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CHEESE_RIGHT].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_ROBOT].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_ROBOT].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CAT_MAOU].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CAT_MAOU].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_EXIT].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_EXIT].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_BREAKABLE].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_BREAKABLE].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_ENERGY].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_ENERGY].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
          // Also clears the invisibility that HoldPlatformGenerators may have set on 8, 21 and 31.
-         CLASS_PARTICULE.m_partGenerator[8].Ark_GenResetFlg(FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[12].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[12].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[13].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[13].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[14].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[14].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[16].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[16].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[15].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[15].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[19].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[19].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[21].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[21].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[21].Ark_GenResetFlg(FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[31].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[31].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[31].Ark_GenResetFlg(FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[23].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[23].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[24].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[24].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[25].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[25].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
-         CLASS_PARTICULE.m_partGenerator[28].Ark_GenResetFlg(FLG_GEN.HOLD, true);
-         CLASS_PARTICULE.m_partGenerator[28].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_ENERGY].Ark_GenResetFlg(FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_BG_NEIGE].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_BG_NEIGE].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_NEIGE_MACHINE].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_NEIGE_MACHINE].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_CLOUDS_MACHINE].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_CLOUDS_MACHINE].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TOXIC].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TOXIC].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_JUMP].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_JUMP].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_DROWN].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_DROWN].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_JAUGE].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_JAUGE].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_JAUGE].Ark_GenResetFlg(FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TRESOR].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TRESOR].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TRESOR].Ark_GenResetFlg(FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_CLOUD].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_CLOUD].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TOXIC_CAT].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TOXIC_CAT].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_LEAVES].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_LEAVES].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TREE_FALL].Ark_GenResetFlg(FLG_GEN.HOLD, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TREE_FALL].Ark_GenResetFlg(FLG_GEN.HOLD_BOUL, true);
          }
 
       /// <summary>
@@ -2798,29 +2798,29 @@ namespace Scale.GAME
       /// </summary>
       public void HidePlatformGenerators()
          {
-         CLASS_PARTICULE.m_partGenerator[1].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[2].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[26].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[32].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[3].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[4].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[17].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[5].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[6].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[7].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[8].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[12].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[13].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[14].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[16].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[15].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[19].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[21].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[31].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[23].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[24].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[25].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[28].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_OISEAUX].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_ROCKHEAD].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_SIMPLE].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CHEESE_LEFT].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CHEESE_RIGHT].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_ROBOT].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CAT_MAOU].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_EXIT].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_BREAKABLE].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_ENERGY].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_BG_NEIGE].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_NEIGE_MACHINE].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_CLOUDS_MACHINE].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TOXIC].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_JUMP].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_DROWN].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_JAUGE].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TRESOR].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_CLOUD].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TOXIC_CAT].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_LEAVES].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TREE_FALL].Ark_GenSetFlg (FLG_GEN.INVISIBLE, true);
          }
 
       /// <summary>
@@ -2828,29 +2828,29 @@ namespace Scale.GAME
       /// </summary>
       public void ShowPlatformGenerators()
          {
-         CLASS_PARTICULE.m_partGenerator[1].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[2].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[26].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[32].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[3].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[4].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[17].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[5].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[6].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[7].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[8].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[12].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[13].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[14].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[16].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[15].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[19].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[21].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[31].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[23].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[24].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[25].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
-         CLASS_PARTICULE.m_partGenerator[28].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_OISEAUX].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_ROCKHEAD].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.POUF_ENNEMI_SIMPLE].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CHEESE_LEFT].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CHEESE_RIGHT].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_ROBOT].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CAT_MAOU].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_EXIT].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_BREAKABLE].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_ENERGY].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_BG_NEIGE].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_NEIGE_MACHINE].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_CLOUDS_MACHINE].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TOXIC].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_JUMP].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_DROWN].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_JAUGE].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TRESOR].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_CLOUD].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TOXIC_CAT].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_LEAVES].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
+         CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.EFFECT_TREE_FALL].Ark_GenResetFlg (FLG_GEN.INVISIBLE, true);
          }
 
 
@@ -2902,7 +2902,7 @@ namespace Scale.GAME
                {
                this.m_activateItLoupe = true;
 
-               _gen = CLASS_PARTICULE.Ark_PartStartGenerator(11);
+               _gen = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_LOUPE_APPEAR);
                _gen.Ark_GenSetCoordXY(m_sprItLoupe.m_sprX, m_sprItLoupe.m_sprY);
 
                m_sprItLoupe.Ark_SprSetEffectBounce(Z_QUAD_TEXTBOX, 1f, 0.75f, 1.5f);
@@ -3702,7 +3702,7 @@ namespace Scale.GAME
                      {
                      if (m_genJaugeFull == null)
                         {
-                        this.m_genJaugeFull = CLASS_PARTICULE.Ark_PartStartGenerator(21);
+                        this.m_genJaugeFull = CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_JAUGE);
                         this.m_genJaugeFull.Ark_GenSetCoordXY (m_sprItJaugeGlow.m_sprX, m_sprItJaugeGlow.m_sprY);
                         }
                      }
@@ -3934,7 +3934,7 @@ namespace Scale.GAME
                if (_enemy.m_type != GAEN_TYPE.ROCKHEAD && _enemy.m_type != GAEN_TYPE.WEATHERMACHINE)
                   {
                   // Element.
-                  ColideEnemyParticule(CLASS_PARTICULE.m_partGenerator[5], _enemy);
+                  ColideEnemyParticule(CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CAT_MAOU], _enemy);
                   }
 
                //////////////////////////
@@ -3990,9 +3990,9 @@ namespace Scale.GAME
         }
         }
 
-     ColidePlayerParticule(CLASS_PARTICULE.m_partGenerator[17], GAEN_TYPE.ROBOT);
-     ColidePlayerParticule(CLASS_PARTICULE.m_partGenerator[3], GAEN_TYPE.MOUSE);
-     ColidePlayerParticule(CLASS_PARTICULE.m_partGenerator[4], GAEN_TYPE.MOUSE);
+     ColidePlayerParticule(CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_ROBOT], GAEN_TYPE.ROBOT);
+     ColidePlayerParticule(CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CHEESE_LEFT], GAEN_TYPE.MOUSE);
+     ColidePlayerParticule(CLASS_PARTICULE.m_partGenerator[(int)PARTICULES.ATTACK_CHEESE_RIGHT], GAEN_TYPE.MOUSE);
      }
 
       /// <summary>

@@ -231,7 +231,7 @@ namespace Scale.TITLE
             SelectMenu(m_menuChoix);
 
             // starts xp particles
-            LowLevel.CLASS_PARTICULE.Ark_PartStartGenerator(29); // Xperience
+            LowLevel.CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_BG_TITLE); // Xperience
 
             // gestion de la musique
             CLASS_SND_CATEGORY music = new CLASS_SND_CATEGORY("Music");
