@@ -352,8 +352,7 @@ namespace Scale.GAME
                         m_decoTile.m_sprite.Ark_SprSetEffectMoveSin(7, 5, 0, 21);
                         m_decoTile.m_sprite.m_sprEftMoveSinOn = true;
                         LowLevel.CLASS_GEN gen = LowLevel.CLASS_PARTICULE.Ark_PartStartGenerator((int)PARTICULES.EFFECT_LEAVES);
-                        // 44 is half of a tile, placing the particles at the tile's centre.
-                        gen.Ark_GenSetCoordXY(m_sprite.m_sprX + 44, m_sprite.m_sprY + 44);
+                        gen.Ark_GenSetCoordXY(m_sprite.m_sprX + GATI_WIDTH / 2, m_sprite.m_sprY + GATI_HEIGHT / 2);
                     }
                     break;
             }
