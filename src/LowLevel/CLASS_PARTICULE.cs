@@ -307,27 +307,27 @@ namespace LowLevel
         public static CLASS_GEN Ark_PartStartGenerator(CLASS_GEN _genRef)
 
         {
-            int staticI;
+            int freeSlot;
             int nbPart = 0;
 
             if (_genRef.m_genBoul == null)
                 return null;
 
             // chercher 1ere place libre
-            staticI = -1;
+            freeSlot = -1;
             // TOKILL slots are passed over so a copy still being torn down is not overwritten.
             for (nbPart = 0; nbPart < m_partGeneratorHeapNb; nbPart++)
                 if (((m_partGeneratorClone[nbPart].m_genFlg & FLG_GEN.ACTIVE) == 0) && ((m_partGeneratorClone[nbPart].m_genFlg & FLG_GEN.TOKILL) == 0))
                 {
-                    staticI = nbPart;
+                    freeSlot = nbPart;
                     break;
                 }
 
-            if (staticI == -1)
+            if (freeSlot == -1)
 
             {
                 // si pas de place libre, on se place sur le 1er libre du fin de tableau
-                staticI = m_partGeneratorHeapNb;
+                freeSlot = m_partGeneratorHeapNb;
                 m_partGeneratorHeapNb++;
 
                 //gestion si tableau plein
@@ -341,20 +341,20 @@ namespace LowLevel
 
             // The copy is made first so the flag and angle changes below override the values
             // copied from the reference.
-            m_partGeneratorClone[staticI].Ark_GenClone(_genRef);
-            m_partGeneratorClone[staticI].m_genFlg |= FLG_GEN.ACTIVE;
-            m_partGeneratorClone[staticI].m_genFlg |= FLG_GEN.SEQSENS;
+            m_partGeneratorClone[freeSlot].Ark_GenClone(_genRef);
+            m_partGeneratorClone[freeSlot].m_genFlg |= FLG_GEN.ACTIVE;
+            m_partGeneratorClone[freeSlot].m_genFlg |= FLG_GEN.SEQSENS;
             // Subtracting clears GENREF only because the bit was just checked as set; without the
             // check it would borrow into other flags.
-            if ((m_partGeneratorClone[staticI].m_genFlg & FLG_GEN.GENREF) != 0)
-                m_partGeneratorClone[staticI].m_genFlg -= FLG_GEN.GENREF;
+            if ((m_partGeneratorClone[freeSlot].m_genFlg & FLG_GEN.GENREF) != 0)
+                m_partGeneratorClone[freeSlot].m_genFlg -= FLG_GEN.GENREF;
 
             // The current angle and time are reset after the copy, so no progress carried by the
             // reference leaks into the new run.
-            m_partGeneratorClone[staticI].m_genAngCur = m_partGeneratorClone[staticI].m_genAngStart;
-            m_partGeneratorClone[staticI].m_genTimeCur = -1;
+            m_partGeneratorClone[freeSlot].m_genAngCur = m_partGeneratorClone[freeSlot].m_genAngStart;
+            m_partGeneratorClone[freeSlot].m_genTimeCur = -1;
 
-            return m_partGeneratorClone[staticI]; // on retourne la ref obj, on ne connait pas l'idx ds le buffer
+            return m_partGeneratorClone[freeSlot]; // on retourne la ref obj, on ne connait pas l'idx ds le buffer
 
         }
 
@@ -571,7 +571,7 @@ namespace LowLevel
         // 			           TEST                       //
         //------------------------------------------------//
 
-        public static void ArkPartDisplay()
+        public static void Ark_PartDisplay()
         {
             // Draws the templates only; pool copies are not drawn here.
             for (int idx = 0; idx < m_partGeneratorNb; idx++)

@@ -473,7 +473,7 @@ namespace Scale
                 CLASS_SND_CATEGORY.Update();
                 m_stateComponent.Display(gameTime);
             }
-            CLASS_PARTICULE.ArkPartDisplay();
+            CLASS_PARTICULE.Ark_PartDisplay();
             CLASS_MOD_FADE.m_fadeCurrent.Display();
             CLASS_ZSORT.Ark_ZSortDisplay();
             // Closes a batch opened earlier this frame. End without an open Begin throws, so

@@ -666,7 +666,7 @@ namespace Scale.GAME {
             // キノコ解読
             case GANG_TYPE.TOXIC:
                 if ((CLASS_GAMEPAD.m_gpad.m_gpadButtons[(int)GAMEPAD_BUTTON.A] & GAMEPAD_STATE.PRESSED) != 0) {
-                    m_level.HillCat();
+                    m_level.HealCat();
                     m_sprPixelMushroom.m_sprFrmStart = 2;
                     m_sprPixelMushroom.m_sprFrmStop = 3;
                     m_sprPixelMushroom.m_sprFrmLoop = 2;

@@ -2580,7 +2580,7 @@ namespace Scale.GAME
       /// <summary>
       /// Read : Heal cat.
       /// </summary>
-      public void HillCat()
+      public void HealCat()
          {
          player.StopToxic();
          }
