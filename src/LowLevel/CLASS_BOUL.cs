@@ -193,7 +193,7 @@ namespace LowLevel{
 		
 		//Pendant le lancement de la boulette on appele un callBack
 		if(_generateur.m_genCallback != null)
-			callbackResult = _generateur.m_genCallback(_generateur,this,-1,(short)_idx, EVENT_CB_GEN.CREATE);
+			callbackResult = _generateur.m_genCallback(_generateur,this,-1,_idx, EVENT_CB_GEN.CREATE);
 
 		//Si le callBack renvoit -1 c'est que la boulette ne peut pas être créer, on quitte donc la méthode
 		if (callbackResult == -1)
@@ -817,7 +817,7 @@ namespace LowLevel{
 			}
 			
 			//Gestionde la transparence
-			float alpha = (float)(m_boulGph.m_gphRGBAHexa&0xFF);
+			float alpha = m_boulGph.m_gphRGBAHexa & 0xFF;
 			alpha = alpha / 255.0f;
 			
 			//cas ou il n'y a pas de fad

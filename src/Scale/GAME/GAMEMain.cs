@@ -397,7 +397,7 @@ namespace Scale.GAME
 					// Turns the frame's elapsed time into 60 Hz frames and takes them off the
 					// intro; for example, 50 ms gives 3.
 					milli = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-					milli = (milli * 60) / (1.0f * 1000);
+					milli = (milli * 60) / 1000f;
 					m_timerIntro -= (int)(milli);
 				} else {
 					m_timerIntro--;

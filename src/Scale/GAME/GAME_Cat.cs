@@ -145,10 +145,10 @@ namespace Scale.GAME
 			{
 				// The hitbox is the sprite's local bound, placed relative to the rounded draw
 				// origin, so it follows the current animation state.
-				int left = (int)Math.Round(Position.X - m_catState.Origin.X) + (int)m_catState.m_localBound.X;
-				int top = (int)Math.Round(Position.Y - m_catState.Origin.Y) + (int)m_catState.m_localBound.Y;
+				int left = (int)Math.Round(Position.X - m_catState.Origin.X) + m_catState.m_localBound.X;
+				int top = (int)Math.Round(Position.Y - m_catState.Origin.Y) + m_catState.m_localBound.Y;
 
-				return new Rectangle(left, top, (int)m_catState.m_localBound.Width, (int)m_catState.m_localBound.Height);
+				return new Rectangle(left, top, m_catState.m_localBound.Width, m_catState.m_localBound.Height);
 			}
 		}
         #endregion
@@ -1346,7 +1346,7 @@ namespace Scale.GAME
                 wasOnIce = isOnIce;
             // previousBottom stores this frame's final bottom edge. The next frame uses it to tell
             // a landing from above apart from a side or underside touch.
-            previousBottom = (float)bounds.Bottom;
+            previousBottom = bounds.Bottom;
 
             #endregion
         }

@@ -305,122 +305,122 @@ namespace Scale.GAME
             // Hit box narrower than the frame and centred on it. For a 300-pixel frame, w = 112
             // and x = 94. Height is the frame minus 145, anchored to the bottom edge.
             w = m_sprCat[(int)GACT_STATE.IDLE].m_sprFrmWidth - 188;
-            x = ((int)m_sprCat[(int)GACT_STATE.IDLE].m_sprFrmWidth - w)/2;
+            x = (m_sprCat[(int)GACT_STATE.IDLE].m_sprFrmWidth - w)/2;
             h = m_sprCat[(int)GACT_STATE.IDLE].m_sprFrmHeight - 145;
-            y = (int)m_sprCat[(int)GACT_STATE.IDLE].m_sprFrmHeight - h;
+            y = m_sprCat[(int)GACT_STATE.IDLE].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.IDLE] = new Rectangle(x, y, w, h);
 
             //Walk
             w = m_sprCat[(int)GACT_STATE.WALK].m_sprFrmWidth - 188;
-            x = ((int)m_sprCat[(int)GACT_STATE.WALK].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.WALK].m_sprFrmHeight - 145;
-            y = (int)m_sprCat[(int)GACT_STATE.WALK].m_sprFrmHeight - h;
+            x = (m_sprCat[(int)GACT_STATE.WALK].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.WALK].m_sprFrmHeight - 145;
+            y = m_sprCat[(int)GACT_STATE.WALK].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.WALK] = new Rectangle(x, y, w, h);
 
             //Run
             w = m_sprCat[(int)GACT_STATE.RUN].m_sprFrmWidth - 164;
-            x = ((int)m_sprCat[(int)GACT_STATE.RUN].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.RUN].m_sprFrmHeight - 145;
-            y = (int)m_sprCat[(int)GACT_STATE.RUN].m_sprFrmHeight - h;
+            x = (m_sprCat[(int)GACT_STATE.RUN].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.RUN].m_sprFrmHeight - 145;
+            y = m_sprCat[(int)GACT_STATE.RUN].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.RUN] = new Rectangle(x, y, w, h);
 
             //SpinWalk
             w = m_sprCat[(int)GACT_STATE.SPIN_WALK].m_sprFrmWidth - 188;
-            x = ((int)m_sprCat[(int)GACT_STATE.SPIN_WALK].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.SPIN_WALK].m_sprFrmHeight - 145;
-            y = (int)m_sprCat[(int)GACT_STATE.SPIN_WALK].m_sprFrmHeight - h;
+            x = (m_sprCat[(int)GACT_STATE.SPIN_WALK].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.SPIN_WALK].m_sprFrmHeight - 145;
+            y = m_sprCat[(int)GACT_STATE.SPIN_WALK].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.SPIN_WALK] = new Rectangle(x, y, w, h);
 
             //SpinRun
             w = m_sprCat[(int)GACT_STATE.SPIN_RUN].m_sprFrmWidth - 188;
-            x = ((int)m_sprCat[(int)GACT_STATE.SPIN_RUN].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.SPIN_RUN].m_sprFrmHeight - 145;
-            y = (int)m_sprCat[(int)GACT_STATE.SPIN_RUN].m_sprFrmHeight - h;
+            x = (m_sprCat[(int)GACT_STATE.SPIN_RUN].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.SPIN_RUN].m_sprFrmHeight - 145;
+            y = m_sprCat[(int)GACT_STATE.SPIN_RUN].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.SPIN_RUN] = new Rectangle(x, y, w, h);
 
             //Crouch
             w = m_sprCat[(int)GACT_STATE.CROUCH].m_sprFrmWidth - 168;
-            x = ((int)m_sprCat[(int)GACT_STATE.CROUCH].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.CROUCH].m_sprFrmHeight - 192;
-            y = (int)m_sprCat[(int)GACT_STATE.CROUCH].m_sprFrmHeight - h;
+            x = (m_sprCat[(int)GACT_STATE.CROUCH].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.CROUCH].m_sprFrmHeight - 192;
+            y = m_sprCat[(int)GACT_STATE.CROUCH].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.CROUCH] = new Rectangle(x, y, w, h);
 
             //Hit_Crouch
             w = m_sprCat[(int)GACT_STATE.HIT_CROUCH].m_sprFrmWidth - 168;
-            x = ((int)m_sprCat[(int)GACT_STATE.HIT_CROUCH].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.HIT_CROUCH].m_sprFrmHeight - 192;
-            y = (int)m_sprCat[(int)GACT_STATE.HIT_CROUCH].m_sprFrmHeight - h;
+            x = (m_sprCat[(int)GACT_STATE.HIT_CROUCH].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.HIT_CROUCH].m_sprFrmHeight - 192;
+            y = m_sprCat[(int)GACT_STATE.HIT_CROUCH].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.HIT_CROUCH] = new Rectangle(x, y, w, h);
 
             //Jump
             w = m_sprCat[(int)GACT_STATE.JUMP].m_sprFrmWidth - 188;
-            x = ((int)m_sprCat[(int)GACT_STATE.JUMP].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.JUMP].m_sprFrmHeight - 135;
-            y = (int)m_sprCat[(int)GACT_STATE.JUMP].m_sprFrmHeight - h;
+            x = (m_sprCat[(int)GACT_STATE.JUMP].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.JUMP].m_sprFrmHeight - 135;
+            y = m_sprCat[(int)GACT_STATE.JUMP].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.JUMP] = new Rectangle(x, y, w, h);
 
             //Fall
             w = m_sprCat[(int)GACT_STATE.FALL].m_sprFrmWidth - 188;
-            x = ((int)m_sprCat[(int)GACT_STATE.FALL].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.FALL].m_sprFrmHeight - 135;
-            y = (int)m_sprCat[(int)GACT_STATE.FALL].m_sprFrmHeight - h;
+            x = (m_sprCat[(int)GACT_STATE.FALL].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.FALL].m_sprFrmHeight - 135;
+            y = m_sprCat[(int)GACT_STATE.FALL].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.FALL] = new Rectangle(x, y, w, h);
 
             //Ladder_Idle
             w = m_sprCat[(int)GACT_STATE.LADDER_IDLE].m_sprFrmWidth - 188;
-            x = ((int)m_sprCat[(int)GACT_STATE.LADDER_IDLE].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.LADDER_IDLE].m_sprFrmHeight - 135;
+            x = (m_sprCat[(int)GACT_STATE.LADDER_IDLE].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.LADDER_IDLE].m_sprFrmHeight - 135;
             // Raised by 24 to match the ladder sprite origin.
-            y = (int)m_sprCat[(int)GACT_STATE.LADDER_IDLE].m_sprFrmHeight - h - 24;
+            y = m_sprCat[(int)GACT_STATE.LADDER_IDLE].m_sprFrmHeight - h - 24;
             m_boundingBox[(int)GACT_STATE.LADDER_IDLE] = new Rectangle(x, y, w, h);
 
             //Ladder_Climb
-            w = (int)m_sprCat[(int)GACT_STATE.LADDER_CLIMB].m_sprFrmWidth - 188;
-            x = ((int)m_sprCat[(int)GACT_STATE.LADDER_CLIMB].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.LADDER_CLIMB].m_sprFrmHeight - 135;
-            y = (int)m_sprCat[(int)GACT_STATE.LADDER_CLIMB].m_sprFrmHeight - h - 24;
+            w = m_sprCat[(int)GACT_STATE.LADDER_CLIMB].m_sprFrmWidth - 188;
+            x = (m_sprCat[(int)GACT_STATE.LADDER_CLIMB].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.LADDER_CLIMB].m_sprFrmHeight - 135;
+            y = m_sprCat[(int)GACT_STATE.LADDER_CLIMB].m_sprFrmHeight - h - 24;
             m_boundingBox[(int)GACT_STATE.LADDER_CLIMB] = new Rectangle(x, y, w, h);
 
             //Maou
             w = m_sprCat[(int)GACT_STATE.MAOU].m_sprFrmWidth - 188;
-            x = ((int)m_sprCat[(int)GACT_STATE.MAOU].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.MAOU].m_sprFrmHeight - 160;
-            y = (int)m_sprCat[(int)GACT_STATE.MAOU].m_sprFrmHeight - h;
+            x = (m_sprCat[(int)GACT_STATE.MAOU].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.MAOU].m_sprFrmHeight - 160;
+            y = m_sprCat[(int)GACT_STATE.MAOU].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.MAOU] = new Rectangle(x, y, w, h);
 
             //Hit
             w = m_sprCat[(int)GACT_STATE.HIT].m_sprFrmWidth - 188;
-            x = ((int)m_sprCat[(int)GACT_STATE.HIT].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.HIT].m_sprFrmHeight - 130;
-            y = (int)m_sprCat[(int)GACT_STATE.HIT].m_sprFrmHeight - h;
+            x = (m_sprCat[(int)GACT_STATE.HIT].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.HIT].m_sprFrmHeight - 130;
+            y = m_sprCat[(int)GACT_STATE.HIT].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.HIT] = new Rectangle(x, y, w, h);
 
             //DEAD
             w = m_sprCat[(int)GACT_STATE.DEAD].m_sprFrmWidth - 188;
-            x = ((int)m_sprCat[(int)GACT_STATE.DEAD].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.DEAD].m_sprFrmHeight - 160;
-            y = (int)m_sprCat[(int)GACT_STATE.DEAD].m_sprFrmHeight - h;
+            x = (m_sprCat[(int)GACT_STATE.DEAD].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.DEAD].m_sprFrmHeight - 160;
+            y = m_sprCat[(int)GACT_STATE.DEAD].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.DEAD] = new Rectangle(x, y, w, h);
 
             //WIN
             w = m_sprCat[(int)GACT_STATE.WIN].m_sprFrmWidth - 188;
-            x = ((int)m_sprCat[(int)GACT_STATE.WIN].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.WIN].m_sprFrmHeight - 160;
-            y = (int)m_sprCat[(int)GACT_STATE.WIN].m_sprFrmHeight - h;
+            x = (m_sprCat[(int)GACT_STATE.WIN].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.WIN].m_sprFrmHeight - 160;
+            y = m_sprCat[(int)GACT_STATE.WIN].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.WIN] = new Rectangle(x, y, w, h);
 
             //TOXIC
             w = m_sprCat[(int)GACT_STATE.TOXIC].m_sprFrmWidth;
-            x = ((int)m_sprCat[(int)GACT_STATE.TOXIC].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.TOXIC].m_sprFrmHeight - 30;
-            y = (int)m_sprCat[(int)GACT_STATE.TOXIC].m_sprFrmHeight - h;
+            x = (m_sprCat[(int)GACT_STATE.TOXIC].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.TOXIC].m_sprFrmHeight - 30;
+            y = m_sprCat[(int)GACT_STATE.TOXIC].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.TOXIC] = new Rectangle(x, y, w, h);
 
             //SCAN
             w = m_sprCat[(int)GACT_STATE.SCAN].m_sprFrmWidth;
-            x = ((int)m_sprCat[(int)GACT_STATE.SCAN].m_sprFrmWidth - w) / 2;
-            h = (int)m_sprCat[(int)GACT_STATE.SCAN].m_sprFrmHeight - 30;
-            y = (int)m_sprCat[(int)GACT_STATE.SCAN].m_sprFrmHeight - h;
+            x = (m_sprCat[(int)GACT_STATE.SCAN].m_sprFrmWidth - w) / 2;
+            h = m_sprCat[(int)GACT_STATE.SCAN].m_sprFrmHeight - 30;
+            y = m_sprCat[(int)GACT_STATE.SCAN].m_sprFrmHeight - h;
             m_boundingBox[(int)GACT_STATE.SCAN] = new Rectangle(x, y, w, h);
 
 
@@ -472,7 +472,7 @@ namespace Scale.GAME
                         m_sprCat[(int)m_state].m_sprAnmSpeedCur = 0;
                         // WIN resets alpha to fully opaque, since this sprite may have been faded
                         // earlier.
-                        m_sprCat[(int)m_state].m_sprRGBA.A = (byte)255;
+                        m_sprCat[(int)m_state].m_sprRGBA.A = 255;
                         break;
                     default:
                         m_sprCat[(int)m_state].m_gphFrmCur = 0;

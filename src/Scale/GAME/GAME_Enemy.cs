@@ -746,7 +746,7 @@ namespace Scale.GAME
                         left = (m_sprEnemy[(int)GAEN_STATE.ATTACK].m_sprFrmWidth - width) / 2;
 
                         height = (int)(m_sprEnemy[(int)GAEN_STATE.ATTACK].m_sprFrmHeight * 0.45) - 30;
-                        top = ((int)(m_sprEnemy[(int)GAEN_STATE.ATTACK].m_sprFrmHeight - height) / 2) + 30;
+                        top = ((m_sprEnemy[(int)GAEN_STATE.ATTACK].m_sprFrmHeight - height) / 2) + 30;
                         break;
                     case GAEN_TYPE.ROBOT:
                         width = (int)(m_sprEnemy[(int)GAEN_STATE.ATTACK].m_sprFrmWidth * 0.35);
@@ -760,7 +760,7 @@ namespace Scale.GAME
                         left = (m_sprEnemy[(int)GAEN_STATE.ATTACK].m_sprFrmWidth - width) / 2;
 
                         height = (int)(m_sprEnemy[(int)GAEN_STATE.ATTACK].m_sprFrmHeight * 0.45) - 20;
-                        top = ((int)(m_sprEnemy[(int)GAEN_STATE.ATTACK].m_sprFrmHeight - height) / 2) + 20;
+                        top = ((m_sprEnemy[(int)GAEN_STATE.ATTACK].m_sprFrmHeight - height) / 2) + 20;
                         break;
                     case GAEN_TYPE.MOUSE:
                         width = (int)(m_sprEnemy[(int)GAEN_STATE.ATTACK].m_sprFrmWidth * 0.35);

@@ -273,7 +273,7 @@ namespace Scale.GAME
                     case GATI_TYPE.SIGN:
                         // Gives x = -44, y = -88, width 176, height 176: the sign's box reaches
                         // half a tile past each side and one whole tile above.
-                        x = (int)(-GATI_WIDTH / 2);
+                        x = -GATI_WIDTH / 2;
                         y = -GATI_HEIGHT;
                         width = GATI_WIDTH - 2 * x;
                         height = GATI_HEIGHT - y;

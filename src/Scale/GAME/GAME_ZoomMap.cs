@@ -179,7 +179,7 @@ namespace Scale.GAME
             // MAP
             m_map = _content.Load<ZoomMap>(_fichier);
             // MAP BASE TYPE
-            m_sprMapBase = new CLASS_SPR[(int)m_map.m_zmHauteur, (int)m_map.m_zmLargeur];
+            m_sprMapBase = new CLASS_SPR[m_map.m_zmHauteur, m_map.m_zmLargeur];
             // Row i maps to Y and column j to X, the same [row, column] order as m_zmGrilleType
             // and m_zmGrilleContent.
             for (short i = 0; i < m_map.m_zmHauteur; i++)
@@ -221,7 +221,7 @@ namespace Scale.GAME
             }
 
             // ZOOM MAP CONTENT
-            m_sprMapContent = new CLASS_SPR[(int)m_map.m_zmHauteur, (int)m_map.m_zmLargeur, 2];
+            m_sprMapContent = new CLASS_SPR[m_map.m_zmHauteur, m_map.m_zmLargeur, 2];
             for (short i = 0; i < m_map.m_zmHauteur; i++)
             {
                 for (short j = 0; j < m_map.m_zmLargeur; j++)
@@ -861,8 +861,8 @@ namespace Scale.GAME
                 // Clamping keeps the minimap window inside the map. The window origin runs from 0
                 // to width-13, and the cursor stays 6 squares from the window edge until the map
                 // border is reached. For example, width 20 and X 15 give an origin of 7.
-                cursorMap.X = (int)MathHelper.Clamp(m_posCase.X, 6, m_map.m_zmLargeur - 7) - 6;
-                cursorMap.Y = (int)MathHelper.Clamp(m_posCase.Y, 6, m_map.m_zmHauteur - 7) - 6;
+                cursorMap.X = MathHelper.Clamp(m_posCase.X, 6, m_map.m_zmLargeur - 7) - 6;
+                cursorMap.Y = MathHelper.Clamp(m_posCase.Y, 6, m_map.m_zmHauteur - 7) - 6;
                 // Marker offset in screen pixels, 16 per square at double scale. For example, X 15
                 // with origin 7 gives (15-7-1)*16 = 112.
                 m_sprMiniMarqueur.m_sprX = m_sprMini.m_sprX + (m_posCase.X - cursorMap.X - 1) * 16;

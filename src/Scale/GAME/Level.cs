@@ -566,7 +566,7 @@ namespace Scale.GAME
          }
 
       // Write the total memory useage on the console.
-      Console.WriteLine("Total Memory: {0}", (float)(GC.GetTotalMemory(true) / 1048576f));
+      Console.WriteLine("Total Memory: {0}", GC.GetTotalMemory(true) / 1048576f);
       }
 
       /// <summary>
@@ -588,7 +588,7 @@ namespace Scale.GAME
          // The gradient is tiled in whole texture heights and the tile count is forced odd. For
          // example, a 1000-pixel level with 720-pixel textures needs ceil(1.39) = 2 tiles, which
          // becomes 3, so the frame is 2160 pixels high.
-         m_sprBackgrounds[0].m_sprFrmHeight = (int)Math.Ceiling((float)(Height * GAME_Tile.GATI_SIZE.Y) / (float)m_sprBackgrounds[0].m_texHeight);
+         m_sprBackgrounds[0].m_sprFrmHeight = (int)Math.Ceiling((float)(Height * GAME_Tile.GATI_SIZE.Y) / m_sprBackgrounds[0].m_texHeight);
          
          if (m_sprBackgrounds[0].m_sprFrmHeight % 2 == 0)
             {
@@ -696,7 +696,7 @@ namespace Scale.GAME
          m_sprBackgrounds[2].m_sprFrmWidth = Width * GAME_Tile.GATI_SIZE.X;
          // The night layer covers the part of the level above the day layer's frame. It is rounded
          // up to an odd number of texture heights, like the gradient.
-         m_sprBackgrounds[2].m_sprFrmHeight = (int)Math.Ceiling((float)(Height * GAME_Tile.GATI_SIZE.Y - m_sprBackgrounds[1].m_sprFrmHeight) / (float)m_sprBackgrounds[2].m_texHeight);
+         m_sprBackgrounds[2].m_sprFrmHeight = (int)Math.Ceiling((float)(Height * GAME_Tile.GATI_SIZE.Y - m_sprBackgrounds[1].m_sprFrmHeight) / m_sprBackgrounds[2].m_texHeight);
 
          if (m_sprBackgrounds[2].m_sprFrmHeight % 2 == 0)
             {
@@ -3320,10 +3320,10 @@ namespace Scale.GAME
                _firstRow = (int)Math.Floor((float)_visibleArea.Top / GAME_Tile.GATI_SIZE.Y) - 5;
                _lastRow = (int)Math.Ceiling((float)_visibleArea.Bottom / GAME_Tile.GATI_SIZE.Y) + 5;
 
-               _firstColumn = (int)MathHelper.Clamp(_firstColumn, 0, Width - 1);
-               _lastColumn = (int)MathHelper.Clamp(_lastColumn, 0, Width - 1);
-               _firstRow = (int)MathHelper.Clamp(_firstRow, 0, Height - 1);
-               _lastRow = (int)MathHelper.Clamp(_lastRow, 0, Height - 1);
+               _firstColumn = MathHelper.Clamp(_firstColumn, 0, Width - 1);
+               _lastColumn = MathHelper.Clamp(_lastColumn, 0, Width - 1);
+               _firstRow = MathHelper.Clamp(_firstRow, 0, Height - 1);
+               _lastRow = MathHelper.Clamp(_lastRow, 0, Height - 1);
 
                _tilePrec = m_tilSelected;
                m_tilSelected = null;
@@ -4460,10 +4460,10 @@ namespace Scale.GAME
          int _firstRow = (int)Math.Floor((float)_visibleArea.Top / GAME_Tile.GATI_SIZE.Y) - 1;
          int _lastRow = (int)Math.Ceiling((float)_visibleArea.Bottom / GAME_Tile.GATI_SIZE.Y) + 1;
 
-         _firstColumn = (int)MathHelper.Clamp(_firstColumn, 0, Width - 1);
-         _lastColumn = (int)MathHelper.Clamp(_lastColumn, 0, Width - 1);
-         _firstRow = (int)MathHelper.Clamp(_firstRow, 0, Height - 1);
-         _lastRow = (int)MathHelper.Clamp(_lastRow, 0, Height - 1);
+         _firstColumn = MathHelper.Clamp(_firstColumn, 0, Width - 1);
+         _lastColumn = MathHelper.Clamp(_lastColumn, 0, Width - 1);
+         _firstRow = MathHelper.Clamp(_firstRow, 0, Height - 1);
+         _lastRow = MathHelper.Clamp(_lastRow, 0, Height - 1);
 
          // For each tile position
          for (int y = _firstRow; y <= _lastRow; ++y)

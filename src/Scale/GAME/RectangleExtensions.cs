@@ -42,7 +42,7 @@ namespace Scale.GAME
         public static Vector2 GetBottomCenter(this Rectangle rect)
         {
             // Dividing by 2.0f keeps the half pixel for odd widths.
-            return new Vector2(rect.X + rect.Width / 2.0f, (float)rect.Bottom);
+            return new Vector2(rect.X + rect.Width / 2.0f, rect.Bottom);
         }
 	 }
 

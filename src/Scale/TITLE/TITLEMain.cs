@@ -186,7 +186,7 @@ namespace Scale.TITLE
             // stays a full-screen dimming layer.
             m_sprQuadNoir.m_sprScaleX = 80;
             m_sprQuadNoir.m_sprScaleY = 45;
-            m_sprQuadNoir.m_sprRGBA.A = (byte)0;
+            m_sprQuadNoir.m_sprRGBA.A = 0;
             m_sprQuadNoir.m_sprCameraOn = false;
             m_sprQuadNoir.m_sprEftFadeOn = false;
             
@@ -449,7 +449,7 @@ namespace Scale.TITLE
                         {
                             m_menuState = TITLE_STATE.CONFIRM;
 
-                            m_sprQuadNoir.m_sprRGBA.A = (byte)0;
+                            m_sprQuadNoir.m_sprRGBA.A = 0;
                             m_sprQuadNoir.Ark_SprSetEffectFadeIn(10, 0, 170);
                             m_sprQuadNoir.m_sprEftFadeOn = true;
                             CLASS_SOUND.Ark_SndPlaySound("SFX_GAME_Sign");
