@@ -226,10 +226,10 @@ namespace LowLevel{
 				rndFrameOffset = m_boulRndFrameCur;
 			else
 			{
-				// rndFrameOffset is an integer from 0 to m_genRndFrame. When a frame range narrower than
-				// the strip is animated, it becomes a whole-block offset. Example: 16 frames,
-				// start 0, stop 4 gives framesToPlay 4. With m_genRndFrame 3 the offsets are 0, 4,
-				// 8 or 12, capped at 16 - 4 = 12.
+				// rndFrameOffset is an integer from 0 to m_genRndFrame. When a frame range
+				// narrower than the strip is animated, it becomes a whole-block offset. Example:
+				// 16 frames, start 0, stop 4 gives framesToPlay 4. With m_genRndFrame 3 the
+				// offsets are 0, 4, 8 or 12, capped at 16 - 4 = 12.
 				rndFrameOffset = (short) ((_generateur.m_genRndFrame + 1) * CLASS_TOOLS.m_random.NextDouble());
 			
 				if (_generateur.m_genAnmSpeed > -1 && framesToPlay < m_boulGph.m_gphFrmNb)
